@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using AlreVan.GameCommon;
+using StringBuilder = System.Text.StringBuilder;
+
+
+namespace AlreVan.BoardGames.BoardGameCommon
+{
+    public class SquareSpace<TBoardSpace> : BoardSpace<BoardCoord2D, TBoardSpace>, ISquareSpace
+        where TBoardSpace : SquareSpace<TBoardSpace>, new()
+    {
+        #region Methods
+        private static Dictionary<BoardCoord2D, BList<BoardCoord2D>> contiguousAdjacentCoordsByCenter =
+            new Dictionary<BoardCoord2D, BList<BoardCoord2D>>();
+
+        #region static methods
+
+        /// <param name="originalLocation">The coordinate at the center of the surrounding squares.</param>
+        /// <param name="directionToGo">The direction to navigate from the center.</param>
+        public static BoardCoord2D CoordsInDirection(BoardCoord2D originalLocation, SquareDirection directionToGo)
+        {
+            BoardCoord2D resultCoords = originalLocation;
+            switch (directionToGo)
+            {
+                case SquareDirection.AboveLeft:
+                    resultCoords = SquareSpace.AboveLeft(originalLocation);
+                    break;
+                case SquareDirection.AboveCenter:
+                    resultCoords = SquareSpace.Above(originalLocation);
+                    break;
+                case SquareDirection.AboveRight:
+                    resultCoords = SquareSpace.AboveRight(originalLocation);
+                    break;
+                case SquareDirection.Right:
+                    resultCoords = SquareSpace.Right(originalLocation);
+                    break;
+                case SquareDirection.BelowRight:
+                    resultCoords = SquareSpace.BelowRight(originalLocation);
+                    break;
+                case SquareDirection.BelowCenter:
+                    resultCoords = SquareSpace.Below(originalLocation);
+                    break;
+                case SquareDirection.BelowLeft:
+                    resultCoords = SquareSpace.BelowLeft(originalLocation);
+                    break;
+                case SquareDirection.Left:
+                    resultCoords = SquareSpace.Left(originalLocation);
+                    break;
+                default:
+                    Logger.log(LogLevel.Warn, "Tried to find coordinates in an invalid direction: " +
+                                              directionToGo);
+                    break;
+            }
+            return resultCoords;
+        }
+        #endregion
+
+        /// <returns>A new BoardCoord2D located one in that direction (adjacent to this new BoardCoord2D)</returns>		
+        public BoardCoord2D AboveLeft()
+        {
+            return SquareSpace.AboveLeft(Coord);
+        }
+        public BoardCoord2D Above()
+        {
+            return SquareSpace.Above(Coord);
+        }
+        public BoardCoord2D AboveRight()
+        {
+            return SquareSpace.AboveRight(Coord);
+        }
+        public BoardCoord2D Right()
+        {
+            return SquareSpace.Right(Coord);
+        }
+        public BoardCoord2D BelowRight()
+        {
+            return SquareSpace.BelowRight(Coord);
+        }
+        public BoardCoord2D Below()
+        {
+            return SquareSpace.Below(Coord);
+        }
+        public BoardCoord2D BelowLeft()
+        {
+            return SquareSpace.BelowLeft(Coord);
+        }
+        public BoardCoord2D Left()
+        {
+            return SquareSpace.Left(Coord);
+        }
+
+        #region BoardSpace
+
+        public override IReadOnlyList<BoardCoord2D> GetContiguousAdjacentCoords()
+        {
+            BList<BoardCoord2D> contiguousAdjacentCoords;
+            if (contiguousAdjacentCoordsByCenter.ContainsKey(this.Coord))
+            {
+                contiguousAdjacentCoords = contiguousAdjacentCoordsByCenter[this.Coord];
+            }
+            else
+            {
+                contiguousAdjacentCoords = Factory<BList<BoardCoord2D>>.Create(SquareSpace.NUM_DIRECTIONS);
+                contiguousAdjacentCoords.Add(this.AboveLeft());
+                contiguousAdjacentCoords.Add(this.Above());
+                contiguousAdjacentCoords.Add(this.AboveRight());
+                contiguousAdjacentCoords.Add(this.Right());
+                contiguousAdjacentCoords.Add(this.BelowRight());
+                contiguousAdjacentCoords.Add(this.Below());
+                contiguousAdjacentCoords.Add(this.BelowLeft());
+                contiguousAdjacentCoords.Add(this.Left());
+                contiguousAdjacentCoordsByCenter[this.Coord] = contiguousAdjacentCoords;
+            }
+            return contiguousAdjacentCoords;
+        }
+
+        public override IReadOnlyList<BoardCoord2D> AdjacentCoords
+        {
+            get { return GetContiguousAdjacentCoords(); }
+        }
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+using AlreVan.BoardGames.BoardGameCommon.Hive;
+namespace AlreVan.BoardGames.BoardGameCommon
+{
+    public enum SquareDirection
+    {
+        AboveCenter,
+        AboveRight,
+        Right,
+        BelowRight,
+        BelowCenter,
+        BelowLeft,
+        Left,
+        AboveLeft
+    }
+}

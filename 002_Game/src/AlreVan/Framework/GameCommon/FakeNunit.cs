@@ -1,0 +1,4 @@
+namespace AlreVan.GameCommon.FakeNunit {
+public delegate void TestDelegate();
+
+}

@@ -1,0 +1,6 @@
+using Microsoft.Xna.Framework.Input;
+
+namespace KonamiCodeXna
+{
+    public delegate void CodeEnteredEventHandler(object sender, KonamiCodeEventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace AlreVan.GameCommon.Screens
+{
+    public enum Direction
+    {
+        TopLeft,
+        BottomRight
+    }
+}

@@ -1,0 +1,4 @@
+namespace AlreVan.GameCommon.Screens
+{
+    public delegate void GamerAction(LogicalGamerIndex lgi);
+}

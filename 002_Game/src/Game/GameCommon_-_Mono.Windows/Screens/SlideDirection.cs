@@ -1,0 +1,10 @@
+namespace AlreVan.GameCommon.Screens
+{
+    public enum SlideDirection
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,12 @@
+namespace AlreVan.GameCommon
+{
+    public enum LogLevel
+    {
+        DEBUG,
+        INFO,
+        FEATURE_SPECIFIC,
+        WARNING,
+        ERROR,
+        FATAL
+    }
+}

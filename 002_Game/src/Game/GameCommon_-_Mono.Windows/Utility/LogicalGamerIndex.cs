@@ -1,0 +1,10 @@
+namespace AlreVan.GameCommon
+{
+    public enum LogicalGamerIndex
+    {
+        One,
+        Two,
+        Three,
+        Four
+    }
+}

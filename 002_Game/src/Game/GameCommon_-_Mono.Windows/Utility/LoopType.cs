@@ -1,0 +1,9 @@
+namespace AlreVan.GameCommon.Animations
+{
+    public enum LoopType
+    {
+        Forward,
+        Backward,
+        Bounce
+    }
+}

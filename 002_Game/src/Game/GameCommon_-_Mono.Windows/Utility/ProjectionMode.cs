@@ -1,0 +1,8 @@
+namespace AlreVan.GameCommon
+{
+    public enum ProjectionMode
+    {
+        Orthographic,
+        Perspective
+    }
+}

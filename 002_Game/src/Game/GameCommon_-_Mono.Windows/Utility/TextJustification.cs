@@ -1,0 +1,9 @@
+namespace AlreVan.GameCommon
+{
+    public enum TextJustification
+    {
+        Left,
+        Center,
+        Right
+    }
+}

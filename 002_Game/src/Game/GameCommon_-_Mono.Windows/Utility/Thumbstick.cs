@@ -1,0 +1,8 @@
+namespace AlreVan.GameCommon
+{
+    public enum Thumbstick
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,11 @@
+namespace AlreVan.GameCommon.Animations
+{
+    public enum AnimationState
+    {
+        WaitingToStart,
+        Stopped,
+        Delayed,
+        Playing,
+        Filling
+    }
+}

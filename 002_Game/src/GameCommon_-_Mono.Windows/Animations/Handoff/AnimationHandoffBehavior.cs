@@ -1,0 +1,10 @@
+namespace AlreVan.GameCommon.Animations
+{
+    public enum AnimationHandoffBehavior
+    {
+        Combine,
+        Replace,
+        SnapshotAndReplace,
+        Append,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace AlreVan.GameCommon
+{
+	[FlagsAttribute]
+    public enum InputMode
+    {
+        GamePad = 1,
+        KeyboardMouse = 2
+    }
+}

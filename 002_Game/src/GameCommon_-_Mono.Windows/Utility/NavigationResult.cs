@@ -1,0 +1,10 @@
+namespace AlreVan.GameCommon
+{
+    public enum NavigationResult
+    {
+        Noop,
+        Advanced,
+        ExitedBottom,
+        ExitedTop
+    }
+}

@@ -1,0 +1,10 @@
+namespace AlreVan.GameCommon.Animations
+{
+    public class CubicEase : EasingFunction
+    {
+        protected override float EaseIn(float Time)
+        {
+            return Time * Time * Time;
+        }
+    }
+}

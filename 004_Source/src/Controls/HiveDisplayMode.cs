@@ -1,0 +1,12 @@
+namespace AlreVan.BoardGames.Hive {
+
+
+	public enum HiveDisplayMode
+	{
+		Standard	= 0,
+		Classic,
+		Carbon
+	}
+
+
+}

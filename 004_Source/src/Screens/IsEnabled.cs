@@ -1,0 +1,8 @@
+namespace AlreVan.BoardGames.Hive.Screens
+{
+
+
+	public delegate bool IsEnabled();
+
+
+}
