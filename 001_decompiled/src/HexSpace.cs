@@ -19,12 +19,12 @@ namespace AlreVan.BoardGames.BoardGameCommon
 
         #region BoardSpace Overrides
 
-        public override IReadOnlyList<BoardCoord2D> AdjacentCoords
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> AdjacentCoords
         {
             get { return GetContiguousAdjacentCoords(); }
         }
 
-        public override IReadOnlyList<BoardCoord2D> GetContiguousAdjacentCoords()
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> GetContiguousAdjacentCoords()
         {
             BList<BoardCoord2D> result;
 

@@ -27,7 +27,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
         #region Occupants
         protected BList<IGamePiece> occupants = Factory<BList<IGamePiece>>.Create(10);
 
-        public IReadOnlyList<IGamePiece> Occupants 
+        public AlreVan.GameCommon.IReadOnlyList<IGamePiece> Occupants 
         { 
             get { return occupants; }
         }
@@ -177,11 +177,11 @@ namespace AlreVan.BoardGames.BoardGameCommon
         public abstract void CopyTo(TBoardSpace Dest);
 
         # region abstract definitions by subclasses
-        public abstract IReadOnlyList<TBoardCoord> AdjacentCoords { get; }
+        public abstract AlreVan.GameCommon.IReadOnlyList<TBoardCoord> AdjacentCoords { get; }
 
         public abstract IEnumerable<TBoardCoord> DiagonalCoords { get; }
 
-        public abstract IReadOnlyList<TBoardCoord> GetContiguousAdjacentCoords();
+        public abstract AlreVan.GameCommon.IReadOnlyList<TBoardCoord> GetContiguousAdjacentCoords();
         #endregion
 
         public bool CanAddPiece(IGamePiece GamePiece)

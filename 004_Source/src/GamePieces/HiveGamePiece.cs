@@ -247,8 +247,8 @@ namespace AlreVan.BoardGames.Hive.GamePieces
             using (var board = Factory<HiveBoard>.Create())
             {
                 HiveGamePiece.BuildBoardAroundCenter(center, new[] {
-                    HexDirection.Northwest, HexDirection.North, HexDirection.Northeast,
-                    HexDirection.Southeast, HexDirection.South, HexDirection.Southwest }, board);
+                    HexDirection.AboveLeft, HexDirection.AboveCenter, HexDirection.AboveRight,
+                    HexDirection.BelowRight, HexDirection.BelowCenter, HexDirection.BelowLeft }, board);
 
                 p.GetMaxContiguousEmptySpacesAroundSpace(board, Factory<HiveSpace>.Create(center), null);
             }

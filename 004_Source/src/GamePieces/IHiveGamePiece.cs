@@ -22,7 +22,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
 
 
 
-		IReadOnlyList< BoardCoord2D > GetValidMoves( HiveBoard board, HiveSpace mySpace,
+		AlreVan.GameCommon.IReadOnlyList< BoardCoord2D > GetValidMoves( HiveBoard board, HiveSpace mySpace,
 													 HivePlayerArmyType playerWhoseTurnItIs,
 													 out MovementRestriction Restriction );
 		void GetValidPlacements( HiveBoard hiveBoard, HiveGameSettings gameSettings, BList< BoardCoord2D > ValidPlacements );

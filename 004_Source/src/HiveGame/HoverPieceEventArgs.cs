@@ -7,18 +7,18 @@ namespace AlreVan.BoardGames.Hive
 {
     public class HoverPieceEventArgs : EventArgs
     {
-        public IReadOnlyList<IGamePiece> StackToHover { get; set; }
+        public AlreVan.GameCommon.IReadOnlyList<IGamePiece> StackToHover { get; set; }
         public BoardCoord2D Coords { get; set; }
         public Boolean DoActionInstantly { get; set; }
 
-        public HoverPieceEventArgs(IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D spaceCoords)
+        public HoverPieceEventArgs(AlreVan.GameCommon.IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D spaceCoords)
         {
             this.StackToHover = stackToHover;
             this.Coords = spaceCoords;
             this.DoActionInstantly = false;
         }
 
-        public HoverPieceEventArgs(IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D spaceCoords, Boolean instantInsteadOfAnimated)
+        public HoverPieceEventArgs(AlreVan.GameCommon.IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D spaceCoords, Boolean instantInsteadOfAnimated)
         {
             this.StackToHover = stackToHover;
             this.Coords = spaceCoords;

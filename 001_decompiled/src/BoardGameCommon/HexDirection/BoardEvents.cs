@@ -76,7 +76,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
     {
         public IEnumerable<TBoardCoord> PossibleMoves { get; private set; }
 
-        public PossibleMovesChangedEventArgs(IReadOnlyList<TBoardCoord> PossibleMoves)
+        public PossibleMovesChangedEventArgs(AlreVan.GameCommon.IReadOnlyList<TBoardCoord> PossibleMoves)
         {
             if (PossibleMoves != null)
             {

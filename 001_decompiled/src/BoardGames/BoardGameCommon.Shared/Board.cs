@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace AlreVan.BoardGames.BoardGameCommon {
-    public delegate void PlyFinishedCallback();
 
     public abstract class Board<
         TBoard, TGamePiece, TBoardSpace,
@@ -122,6 +121,8 @@ namespace AlreVan.BoardGames.BoardGameCommon {
             this.Reset();
         }
         
+        public virtual void Dispose() { } // SKELETON: placeholder, to be replaced by the real implementation
+
         // In lieu of constructors
         public void Initialize() { Reset(); }
         public void Initialize(bool Setting)    { throw new NotSupportedException() ;}
@@ -130,7 +131,7 @@ namespace AlreVan.BoardGames.BoardGameCommon {
         public void Initialize(object A, object B)    { throw new NotSupportedException() ;}
 
         List<TBoardCoord>   _possibleMoves = new List<TBoardCoord>();
-        public void     SetPossibleMoves(IReadOnlyList<TBoardCoord> PossibleMoves) {
+        public void     SetPossibleMoves(AlreVan.GameCommon.IReadOnlyList<TBoardCoord> PossibleMoves) {
             _possibleMoves.Clear();
             if( PossibleMoves != null ) {
                 for (int i = 0; i < PossibleMoves.Count; i++) {

@@ -49,7 +49,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
 
         public abstract void GetPathForMove(TBoardType board, TBoardCoord sourceCoords, TBoardCoord destCoords, BList<TBoardCoord> path, TPlayerArmyType playerWhoseTurnItIs);
 
-        public abstract IReadOnlyList<TBoardCoord> GetValidMoves(TBoardType board, TSpaceType mySpace, TPlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction);
+        public abstract AlreVan.GameCommon.IReadOnlyList<TBoardCoord> GetValidMoves(TBoardType board, TSpaceType mySpace, TPlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction);
 
         #region Constructors
         [Obsolete()] //only pools should use this constructor...right now, they can't, since it's public
@@ -130,7 +130,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
             writer.WriteEndElement();
         }
 
-        IReadOnlyList<IBoardCoord> IGamePiece.GetValidMoves(IBoard Board, IBoardSpace Space, AlreVan.GameCommon.PlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction)
+        AlreVan.GameCommon.IReadOnlyList<IBoardCoord> IGamePiece.GetValidMoves(IBoard Board, IBoardSpace Space, AlreVan.GameCommon.PlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction)
         {
             BList<IBoardCoord> ret = Factory<BList<AlreVan.GameCommon.IBoardCoord>>.Create(100);
             restriction = MovementRestriction.None;

@@ -10,7 +10,7 @@ using StringBuilder = System.Text.StringBuilder;
 
 namespace AlreVan.BoardGames.BoardGameCommon
 {
-    public class SquareSpace<TBoardSpace> : BoardSpace<BoardCoord2D, TBoardSpace>, ISquareSpace
+    public abstract class SquareSpace<TBoardSpace> : BoardSpace<BoardCoord2D, TBoardSpace>, ISquareSpace
         where TBoardSpace : SquareSpace<TBoardSpace>, new()
     {
         #region Methods
@@ -95,7 +95,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
 
         #region BoardSpace
 
-        public override IReadOnlyList<BoardCoord2D> GetContiguousAdjacentCoords()
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> GetContiguousAdjacentCoords()
         {
             BList<BoardCoord2D> contiguousAdjacentCoords;
             if (contiguousAdjacentCoordsByCenter.ContainsKey(this.Coord))
@@ -118,7 +118,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
             return contiguousAdjacentCoords;
         }
 
-        public override IReadOnlyList<BoardCoord2D> AdjacentCoords
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> AdjacentCoords
         {
             get { return GetContiguousAdjacentCoords(); }
         }

@@ -504,7 +504,7 @@ namespace AlreVan.GameCommon
 			CurrentScreenIdentifier = screenIdentifierToActivate;
 		}
 
-		protected override void OnExiting(object sender, EventArgs args)
+		protected override void OnExiting(object sender, ExitingEventArgs args)
 		{
 
 			//tell controller to get highscores, etc.

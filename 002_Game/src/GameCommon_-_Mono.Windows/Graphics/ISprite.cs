@@ -1,4 +1,5 @@
 using AlreVan.GameCommon.Animations;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using System;
 

@@ -6,6 +6,13 @@ namespace AlreVan.GameCommon
     public enum InputMode
     {
         GamePad = 1,
-        KeyboardMouse = 2
+        KeyboardMouse = 2,
+        GamePadOrKeyboard = GamePad | KeyboardMouse,
+        Controller = GamePad,
+        TwoDimensional = GamePad,
+        KeyboardAndMouse = KeyboardMouse,
+        Keyboard = KeyboardMouse,
+        Mouse = KeyboardMouse,
+        ThreeDimensional = KeyboardMouse
     }
 }

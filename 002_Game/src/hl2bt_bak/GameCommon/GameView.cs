@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Steam.GamerServices;
 using Microsoft.Xna.Framework.Steam;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using AlreVan.GameCommon.Input;
 
 namespace AlreVan.GameCommon
 {

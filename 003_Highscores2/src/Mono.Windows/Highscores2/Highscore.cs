@@ -1,7 +1,7 @@
 using System;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Steam.GamerServices;
 
 namespace Highscores2
 {

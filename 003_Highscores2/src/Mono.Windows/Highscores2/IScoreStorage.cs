@@ -6,9 +6,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Steam.GamerServices;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Steam.Net;
 
 namespace Highscores2
 {

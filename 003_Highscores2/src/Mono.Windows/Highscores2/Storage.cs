@@ -3,8 +3,8 @@ using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Steam.GamerServices;
+using Microsoft.Xna.Framework.Steam.Net;
 
 using Highscores2;
 

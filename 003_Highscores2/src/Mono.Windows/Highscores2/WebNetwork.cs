@@ -4,8 +4,8 @@ using System.Threading;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Steam.GamerServices;
+using Microsoft.Xna.Framework.Steam.Net;
 
 
 namespace Highscores2

@@ -5,8 +5,8 @@ using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Steam.Net;
+using Microsoft.Xna.Framework.Steam.GamerServices;
 
 namespace Highscores2
 {
@@ -176,5 +176,5 @@ namespace Highscores2
 	}
 
 	public delegate void PacketFunc(LocalNetworkGamer player,
-	                                Microsoft.Xna.Framework.Net.PacketReader reader, NetworkGamer sender, byte type);
+	                                Microsoft.Xna.Framework.Steam.Net.PacketReader reader, NetworkGamer sender, byte type);
 }

@@ -147,7 +147,7 @@ namespace AlreVan.BoardGames.Hive
 			Dest._bounds = Bounds;
 		}
 
-		public void StartRevealingStack(IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D coords, bool instant)
+		public void StartRevealingStack(AlreVan.GameCommon.IReadOnlyList<IGamePiece> stackToHover, BoardCoord2D coords, bool instant)
 		{
 			if (HoverStack_Start != null)
 			{
@@ -155,7 +155,7 @@ namespace AlreVan.BoardGames.Hive
 			}
 		}
 
-		public void StopRevealingStack(IReadOnlyList<IGamePiece> stackThatWasProbablyHovered, BoardCoord2D coords, bool instant)
+		public void StopRevealingStack(AlreVan.GameCommon.IReadOnlyList<IGamePiece> stackThatWasProbablyHovered, BoardCoord2D coords, bool instant)
 		{
 			if (HoverStack_Stop != null)
 			{
@@ -394,7 +394,7 @@ namespace AlreVan.BoardGames.Hive
 						y -= 0;
 						if (dy * x + dx * y - dx * dy < 0)
 						{
-							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.UpLeft);
+							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.AboveLeft);
 							return Coords;
 						}
 					}
@@ -410,7 +410,7 @@ namespace AlreVan.BoardGames.Hive
 						x -= 75;
 						if (dy * x - dx * y > 0)
 						{
-							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.UpRight);
+							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.AboveRight);
 							return Coords;
 						}
 					}
@@ -432,7 +432,7 @@ namespace AlreVan.BoardGames.Hive
 						y -= 50;
 						if (dy * x - dx * y < 0)
 						{
-							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.DownLeft);
+							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.BelowLeft);
 							return Coords;
 						}
 					}
@@ -448,7 +448,7 @@ namespace AlreVan.BoardGames.Hive
 						y -= 50;
 						if (dy * x + dx * y - dx * dy > 0)
 						{
-							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.DownRight);
+							Coords = HexSpace.CoordsInDirection(Coords, HexDirection.BelowRight);
 							return Coords;
 						}
 					}

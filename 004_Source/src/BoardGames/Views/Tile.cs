@@ -4,7 +4,6 @@ using AlreVan.GameCommon;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using AlreVan.BoardGames.Hive.GamePieces;
-using AlreVan.GameCommon.BuildingBlocks;
 
 namespace AlreVan.BoardGames.Hive.Views
 {

@@ -4,7 +4,6 @@ using AlreVan.GameCommon;
 using Microsoft.Xna.Framework;
 using AlreVan.BoardGames.Hive.Views;
 using AlreVan.BoardGames.Hive.GamePieces;
-using AlreVan.BoardGames.Hive.Managers;
 using Steamworks;
 
 namespace AlreVan.BoardGames.Hive

@@ -1,13 +1,10 @@
 using System;
 using AlreVan.BoardGames.Hive.GamePieces;
-using AlreVan.BoardGames.Hive.Menus;
 using AlreVan.BoardGames.Hive.Plies;
 using AlreVan.BoardGames.Hive.Views;
 using AlreVan.GameCommon;
 using AlreVan.GameCommon.Menus;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.Screens.Games.Basic;
-using AlreVan.GameCommon.Views;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Steamworks;

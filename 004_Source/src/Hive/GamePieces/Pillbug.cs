@@ -66,7 +66,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
 		/// </summary>
 		/// <param name="playerWhoseTurnItIs"></param>
 		/// <returns></returns>
-		public override IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board, 
+		public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board, 
 			HiveSpace mySpace, 
 			HivePlayerArmyType playerWhoseTurnItIs, 
 			out MovementRestriction restriction)

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using AlreVan.BoardGames.BoardGameCommon;
-using AlreVan.BoardGames.Hive.Boards;
 using AlreVan.BoardGames.Hive.GamePieces;
 using AlreVan.GameCommon;
 using Microsoft.Xna.Framework.Steam.Net;

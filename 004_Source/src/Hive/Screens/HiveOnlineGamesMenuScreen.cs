@@ -53,14 +53,14 @@ namespace AlreVan.BoardGames.Hive.Screens {
 			}
 		}
 
-		protected override IReadOnlyList<object> CreateDummyGameLobbyList() {
+		protected override AlreVan.GameCommon.IReadOnlyList<object> CreateDummyGameLobbyList() {
 			dummyList.Clear();
 			for( Int32 i = 0; i < 5; i++ ) {
 				dummyList.Add( new LobbyListing( "TEST NAME " + i, GetRandomGameSettings(), new CSteamID( 0 ) ) );
 			}
 			return dummyList;
 		}
-		protected override IReadOnlyList<object> CreateDummyGameServerList() {
+		protected override AlreVan.GameCommon.IReadOnlyList<object> CreateDummyGameServerList() {
 			dummyListServers.Clear();
 			Random rand = new Random();
 			for( Int32 i = 0; i < 5; i++ ) {

@@ -22,7 +22,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
         /// Playerdata, ensure this is done via Factory(), rather than assigning ->Create(,), which would recursively have them both point to the same
         /// child GameTreeNodes.
         /// </summary>
-        public IReadOnlyList<BGPD>  PlayerDatas {
+        public AlreVan.GameCommon.IReadOnlyList<BGPD>  PlayerDatas {
             get { return _playerDatas; }
         } BList<BGPD> _playerDatas  = Factory<BList<BGPD>>.Create(2);
         public BT Board { get; set; }
@@ -98,6 +98,8 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
                 Dest._playerDatas.Add( Factory<BGPD>.Copy(playerData) );
             }
         }
+
+        public virtual void Dispose() { } // SKELETON: placeholder, to be replaced by the real implementation
 
         #region IInitializeable
         public void Initialize() { throw new NotSupportedException(); }

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using AlreVan.GameCommon.Animations;
 
 namespace AlreVan.GameCommon
 {

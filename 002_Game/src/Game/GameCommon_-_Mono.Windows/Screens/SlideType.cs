@@ -3,6 +3,7 @@ namespace AlreVan.GameCommon.Screens
     public enum SlideType
     {
         Push,
-        Cover
+        Cover,
+        SlideOver = Cover
     }
 }

@@ -7,6 +7,14 @@ namespace AlreVan.GameCommon
         FEATURE_SPECIFIC,
         WARNING,
         ERROR,
-        FATAL
+        FATAL,
+        VERBOSE = DEBUG,
+        Info = INFO,
+        Information = INFO,
+        Warn = WARNING,
+        Warning = WARNING,
+        Error = ERROR,
+        ASSERT = ERROR,
+        ASSERTFAIL = ERROR
     }
 }

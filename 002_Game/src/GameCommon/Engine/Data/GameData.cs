@@ -3,12 +3,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AlreVan.Highscores2;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Steam.Net;
 using Microsoft.Xna.Framework.Steam.GamerServices;
-using Microsoft.Xna.Framework.Steam.Data;
 
 #endregion
 

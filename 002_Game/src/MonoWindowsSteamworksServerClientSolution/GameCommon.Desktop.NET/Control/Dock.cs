@@ -17,6 +17,9 @@ namespace AlreVan.GameCommon
         BottomLeft,
         CenterLeft,
 
-        Center
+        Center,
+
+        NoDocking = None,
+        Top = TopCenter
     }
 }

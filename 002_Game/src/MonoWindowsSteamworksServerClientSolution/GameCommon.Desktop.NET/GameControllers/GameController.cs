@@ -14,9 +14,6 @@ using Steamworks.Messages;
 
 using AlreVan.GameCommon.FakeNunit;
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Hexgrid;
-using AlreVan.GameCommon.Hexgrid.Layouts;
-using AlreVan.GameCommon.Scenery;
 using AlreVan.GameCommon.Screens;
 
 namespace AlreVan.GameCommon

@@ -6,12 +6,7 @@ using Microsoft.Xna.Framework.Steam.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.GameObjects;
-using AlreVan.GameCommon.Particles;
-using AlreVan.GameCommon.Controllers;
-using AlreVan.GameCommon.Input;
 using Microsoft.Xna.Framework.Storage;
-using AlreVan.GameCommon.Particles.Emitters;
 
 namespace AlreVan.GameCommon.Menus
 {

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework.Steam.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using AlreVan.GameCommon.Input;
 
 namespace AlreVan.GameCommon.SplashScreens
 {

@@ -30,7 +30,7 @@ namespace AlreVan.BoardGames.Hive
 		protected override void OnEnabledChanged(object sender, EventArgs args) {
 			if(Enabled) {
 				ClearSlots();
-				LobbyPlayerSlot_LocalPlayer localPlayerSlot = new LobbyPlayerSlot_LocalPlayer(LogicalGamerIndex.FirstGamer);
+				LobbyPlayerSlot_LocalPlayer localPlayerSlot = new LobbyPlayerSlot_LocalPlayer(LogicalGamerIndex.One);
 				localPlayerSlot.IsOccupied = true;
 				AddSlot(localPlayerSlot);
 				LobbyPlayerSlot_ComputerPlayer computerPlayerSlot = new LobbyPlayerSlot_ComputerPlayer(DEFAULT_AI_NAME);
@@ -49,7 +49,7 @@ namespace AlreVan.BoardGames.Hive
 			Game.Controller.NewGame();
 
 			LocalPlayer<HivePlayerData, HivePlayerArmyType> localPlayer = new LocalPlayer<HivePlayerData,HivePlayerArmyType>(HivePlayerArmyType.White);
-			localPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.FirstGamer;
+			localPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.One;
 			localPlayer.Controller = new HiveLocalPlayerController(localPlayer,Game.Controller);
 
 			Game.Data.AddPlayer(localPlayer);

@@ -1,5 +1,4 @@
 using AlreVan.BoardGames.BoardGameCommon;
-using AlreVan.BoardGames.BoardGameCommon.Direction;
 using AlreVan.GameCommon;
 
 using System.Collections.Generic;
@@ -27,7 +26,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
         #endregion
         #region GetValidMoves
 
-        public override IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board
             , HiveSpace mySpace
             , HivePlayerArmyType playerWhoseTurnItIs
             , out MovementRestriction restriction)

@@ -1,4 +1,3 @@
-using AlreVan.BoardGames.BoardGameCommon.Direction;
 using AlreVan.BoardGames.Hive.GamePieces;
 using AlreVan.BoardGames.Hive.Screens;
 using AlreVan.BoardGames.Hive.Views;

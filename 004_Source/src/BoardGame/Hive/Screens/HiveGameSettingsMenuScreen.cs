@@ -1,12 +1,7 @@
 using AlreVan.BoardGames.Hive.GamePieces;
 using AlreVan.BoardGames.Hive.Views;
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Controls;
-using AlreVan.GameCommon.Content;
 using AlreVan.GameCommon.Menus;
-using AlreVan.GameCommon.Sequences;
-using AlreVan.GameCommon.Transforms;
-using AlreVan.GameCommon.Utilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -25,7 +25,7 @@ namespace AlreVan.BoardGames.Hive.AI
                                                                        {(int)HiveGamePieceType.Beetle, 4.0/100 },
                                                                        {(int)HiveGamePieceType.Grasshopper, 70.0/100 },
                                                                        {(int)HiveGamePieceType.Ladybug, 0.0/100 },
-                                                                       {(int)HiveGamePieceType.SoldierAnt, 25.0/100 } };
+                                                                       {(int)HiveGamePieceType.Ant, 25.0/100 } };
         }
 
 
@@ -74,7 +74,7 @@ namespace AlreVan.BoardGames.Hive.AI
                     HiveSpace hiveSpace = keyValue.Value;
                     if (hiveSpace != null && !hiveSpace.IsEmpty())
                     {
-                        BoardCoord2D newCoord = HexSpace.CoordsInDirection(hiveSpace.Coord, HexDirection.UpRight);
+                        BoardCoord2D newCoord = HexSpace.CoordsInDirection(hiveSpace.Coord, HexDirection.AboveRight);
                         hiveOpeningPly = Factory<HivePly_Placement>.Create(newCoord);
                         ((HivePly_Placement)hiveOpeningPly).PieceTypeToPlace = GetRandomPieceByWeight();
                         break;

@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using AlreVan.GameCommon;
-using Screens = AlreVan.GameCommon.Screens;
 #endregion
 
 namespace AlreVan.BoardGames.Hive.Views
 {
+    using Screens = AlreVan.GameCommon.Screens;
     #region HiveLobbyView
     public class HiveLobbyView : View, IGameLobbyView
     {
@@ -100,7 +100,7 @@ namespace AlreVan.BoardGames.Hive.Views
                 Keys.Enter,
                 "Join Game",
                 new Screens.GamerAction(JoinGame),
-                LogicalGamerIndex.Player1,
+                LogicalGamerIndex.One,
                 true));
             _lobbyView.AddView(_joinLegend);
 

@@ -32,7 +32,7 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 			ForegroundLayer.AddView(new SimpleTextureView("Textures/hivelogo_fancy")
 			{
 				HorizontalPercent = 0.25f,
-				Dock = Dock.FILL,
+				Dock = Dock.TopCenter,
 			});
 
 			PreviousScreenIdentifier = ScreenIdentifier.OnlineMultiplayerMainMenu;
@@ -108,7 +108,7 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 		{
 			ClearSlots();
 
-			this.localSlot = new LobbyPlayerSlot_LocalPlayer(LogicalGamerIndex.ONE);
+			this.localSlot = new LobbyPlayerSlot_LocalPlayer(LogicalGamerIndex.One);
 			this.localSlot.IsOccupied = true;
 			this.localSlot.OnPlayerLeftSlot += this.HiveOnlineMultiplayerLobbyScreen_PlayerLeftSlot;
 
@@ -189,7 +189,7 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 			Controller.NewGame(false);
 
 			LocalPlayer<HivePlayerData, HivePlayerArmyType> thisPlayer = new LocalPlayer<HivePlayerData, HivePlayerArmyType>(HivePlayerArmyType.White);
-			thisPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.ONE;
+			thisPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.One;
 			thisPlayer.Controller = new HiveLocalPlayerController(thisPlayer, (HiveController)Game.Controller);
 
 			Player.RemotePlayer<HivePlayerData, HivePlayerArmyType> otherPlayer = new Player.RemotePlayer<HivePlayerData, HivePlayerArmyType>(HivePlayerArmyType.Black, this.remoteSlot.GetNetworkGamer());
@@ -217,9 +217,9 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 			if (thisPlayer.Data.NetworkGamer.IsGuest)
 			{
 				//swap gamer indexes
-				PlayerIndex tempPlayerIndex = LogicalGamer.GetPlayerIndex(LogicalGamerIndex.TWO);
-				LogicalGamer.SetPlayerIndex(LogicalGamerIndex.TWO, LogicalGamer.GetPlayerIndex(LogicalGamerIndex.ONE));
-				LogicalGamer.SetPlayerIndex(LogicalGamerIndex.ONE, tempPlayerIndex);
+				PlayerIndex tempPlayerIndex = LogicalGamer.GetPlayerIndex(LogicalGamerIndex.Two);
+				LogicalGamer.SetPlayerIndex(LogicalGamerIndex.Two, LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One));
+				LogicalGamer.SetPlayerIndex(LogicalGamerIndex.One, tempPlayerIndex);
 			}
 
 			HiveGameSettings gameSettings = new HiveGameSettings(Game.Data.NetworkSession.SessionProperties);

@@ -1,10 +1,6 @@
 using AlreVan.BoardGames.Hive.Views;
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Content;
 using AlreVan.GameCommon.Menus;
-using AlreVan.GameCommon.Sequences;
-using AlreVan.GameCommon.Serialization;
-using AlreVan.GameCommon.Utilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using System;
@@ -112,7 +108,7 @@ namespace AlreVan.BoardGames.Hive.Screens
 
             if (!returnValue)
             {
-                if (lgi == LogicalGamerIndex.SINGLE)
+                if (lgi == LogicalGamerIndex.One)
                 {
                     if (InputHelper.GamePads[lgi].WasPressed(Buttons.LeftThumbstickRight) || InputHelper.GamePads[lgi].WasPressed(Buttons.DPadRight))
                     {

@@ -9,10 +9,8 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Backport;
 using AlreVan.GameCommon.Menus;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.Sprites;
 using Microsoft.Xna.Framework.Steam.Net;
 using Microsoft.Xna.Framework.Steam.GamerServices;
 

@@ -6,10 +6,8 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Backport;
 using AlreVan.GameCommon.Menus;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.Sprites;
 
 namespace AlreVan.BoardGames.Hive.Screens
 {

@@ -9,9 +9,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 using AlreVan.GameCommon;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.Sprites;
 using System.Xml.Serialization;
-using AlreVan.GameCommon.Backport;
 using Microsoft.Xna.Framework.Audio;
 
 namespace AlreVan.BoardGames.Hive.Screens

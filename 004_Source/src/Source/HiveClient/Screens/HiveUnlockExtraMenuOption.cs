@@ -8,10 +8,8 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Steamworks;
 
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Backport;
 using AlreVan.GameCommon.Menus;
 using AlreVan.GameCommon.Screens;
-using AlreVan.GameCommon.Sprites;
 using AlreVan.BoardGames.Hive.Views;
 
 namespace AlreVan.BoardGames.Hive.Screens

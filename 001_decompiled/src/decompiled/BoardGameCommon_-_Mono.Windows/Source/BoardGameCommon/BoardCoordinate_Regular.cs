@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using AlreVan.BoardGames.BoardGameCommon.Hive;
 using Microsoft.Xna.Framework.Steam.Net;
 using AlreVan.GameCommon;
 using System.IO;

@@ -1,4 +1,3 @@
-using AlreVan.BoardGames.BoardGameCommon.Hive;
 namespace AlreVan.BoardGames.BoardGameCommon
 {
     public enum SquareDirection

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using AlreVan.GameCommon;
-using AlreVan.BoardGames.BoardGameCommon.Hive;
-using AlreVan.BoardGames.BoardGameCommon.Connect5;
 
-using AlreVan.BoardGames.BoardGameCommon.Connect4;
 
-using AlreVan.BoardGames.BoardGameCommon.Checkers;
 
-using AlreVan.BoardGames.BoardGameCommon.TicTacToe;
 
 namespace AlreVan.BoardGames.BoardGameCommon
 {
@@ -20,9 +15,9 @@ namespace AlreVan.BoardGames.BoardGameCommon
     {
         TBoardCoord Coord { get; }
 
-        IReadOnlyList<TBoardCoord> AdjacentCoords { get; }
+        AlreVan.GameCommon.IReadOnlyList<TBoardCoord> AdjacentCoords { get; }
 
-        IReadOnlyList<TBoardCoord> GetContiguousAdjacentCoords();
+        AlreVan.GameCommon.IReadOnlyList<TBoardCoord> GetContiguousAdjacentCoords();
 
         void GetContiguousAdjacentSpaces(IBoard board, BList<TBoardSpace> contiguousAdjacentSpaces);
         void GetContiguousAdjacentSpaces(IBoard board, bool omitNullSpaces, BList<TBoardSpace> contiguousAdjacentSpaces);

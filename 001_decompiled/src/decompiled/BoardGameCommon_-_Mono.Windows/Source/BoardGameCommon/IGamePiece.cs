@@ -35,6 +35,6 @@ namespace AlreVan.BoardGames.BoardGameCommon
         /// <param name="board">Where is the piece located on.</param>
         /// <param name="mySpace">What space is the piece on.</param>
         /// <returns></returns>
-        IReadOnlyList<IBoardCoord> GetValidMoves(IBoard board, IBoardSpace mySpace, PlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction);
+        AlreVan.GameCommon.IReadOnlyList<IBoardCoord> GetValidMoves(IBoard board, IBoardSpace mySpace, PlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using AlreVan.GameCommon;
 
 namespace AlreVan.BoardGames.BoardGameCommon
 {

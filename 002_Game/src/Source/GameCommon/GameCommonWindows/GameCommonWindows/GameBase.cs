@@ -9,17 +9,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.Serialization;
 
-using AlreVan.GameCommon.Characters;
-using AlreVan.GameCommon.Collision;
-using AlreVan.GameCommon.Input;
-using AlreVan.GameCommon.LevelBackgrounds;
-using AlreVan.GameCommon.Maps;
-using AlreVan.GameCommon.Maps.Tiles;
-using AlreVan.GameCommon.Menu;
-using AlreVan.GameCommon.Particles;
-using AlreVan.GameCommon.Players;
-using AlreVan.GameCommon.Sound;
-using AlreVan.GameCommon.XML;
 
 using KonamiCodeXna;
 

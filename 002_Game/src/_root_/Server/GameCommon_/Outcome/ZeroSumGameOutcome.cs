@@ -9,7 +9,15 @@ namespace AlreVan.GameCommon
         {
             Win = 0,
             Loss,
-            Tie
+            Tie,
+            Won = Win,
+            WIN = Win,
+            Lost = Loss,
+            Lose = Loss,
+            LOSS = Loss,
+            Draw = Tie,
+            Tied = Tie,
+            TIE = Tie
         }
         public Dictionary<PlayerArmyType, Result> ResultsByArmy { get; private set; }
 

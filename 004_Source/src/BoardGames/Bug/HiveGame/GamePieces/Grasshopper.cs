@@ -21,7 +21,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
             get { return HiveGamePieceType.Grasshopper; }
         }
 
-        public override IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board, HiveSpace mySpace, HivePlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction)
+        public override AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> GetValidMoves(HiveBoard board, HiveSpace mySpace, HivePlayerArmyType playerWhoseTurnItIs, out MovementRestriction restriction)
         {
             this.validMoves.Clear();
             restriction = MovementRestriction.None;

@@ -124,19 +124,19 @@ namespace AlreVan.BoardGames.Hive
 					//We find all the root nodes of the neighbors that we care about.  This means that we may have found more than
 					//one root node - in that case, we merge all the children into the lowest index root node.
 					BList<int> neighborRootNodeIDs = Factory<BList<int>>.Create(5);
-					BoardCoord2D neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.TopLeft);
+					BoardCoord2D neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.AboveLeft);
 					if (vertexToIDPairings.ContainsKey(neighborCoords))
 					{
 						neighborRootNodeIDs.Add(vertexToIDPairings[neighborCoords]);
 					}
 
-					neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.Top);
+					neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.AboveCenter);
 					if (vertexToIDPairings.ContainsKey(neighborCoords) && !neighborRootNodeIDs.Contains(vertexToIDPairings[neighborCoords]))
 					{
 						neighborRootNodeIDs.Add(vertexToIDPairings[neighborCoords]);
 					}
 
-					neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.TopRight);
+					neighborCoords = HexSpace.CoordsInDirection(vertCoords, HexDirection.AboveRight);
 					if (vertexToIDPairings.ContainsKey(neighborCoords) && !neighborRootNodeIDs.Contains(vertexToIDPairings[neighborCoords]))
 					{
 						neighborRootNodeIDs.Add(vertexToIDPairings[neighborCoords]);
@@ -368,7 +368,7 @@ namespace AlreVan.BoardGames.Hive
 
 		//From a piece which is moving to the given Coords, it should not be able to use Freedom to Move in order to leap between spaces that hug its neighbor
 		//(it needs to travel around the hive instead).
-		private static BList<HexDirection> TOP_THREE_DIRECTIONS = Factory<BList<HexDirection>>.Create(new HexDirection[] { HexDirection.TopLeft, HexDirection.Top, HexDirection.TopRight });
+		private static BList<HexDirection> TOP_THREE_DIRECTIONS = Factory<BList<HexDirection>>.Create(new HexDirection[] { HexDirection.AboveLeft, HexDirection.AboveCenter, HexDirection.AboveRight });
 
 		//This method assumes the coords DOES have a neigbor - so you should call NumNeighbors() > 0 to check this before you call it
 		public static List<IBoardCoord> SharedNeighborCoordsWithDirection(BoardCoord2D coords, HexDirection neighborDirection)

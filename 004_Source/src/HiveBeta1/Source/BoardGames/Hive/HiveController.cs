@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using AlreVan.BoardGames.BoardGameCommon;
-using AlreVan.BoardGames.BoardGameCommon.Plies;
 using AlreVan.BoardGames.Hive.AI;
 using AlreVan.BoardGames.Hive.Controllers;
 using AlreVan.BoardGames.Hive.GamePieces;
@@ -14,7 +13,6 @@ using AlreVan.BoardGames.Hive.Views;
 using AlreVan.GameCommon;
 using AlreVan.GameCommon.Animations;
 using AlreVan.GameCommon.Dialogs;
-using AlreVan.GameCommon.GameDebug;
 using AlreVan.GameCommon.Screens;
 using AlreVan.GameCommon.SplashScreens;
 using KonamiCodeXna;
@@ -110,7 +108,7 @@ namespace AlreVan.BoardGames.Hive
         }
 
         BList<string> _validGameTypes;
-        public override IReadOnlyList<string> VALID_GAME_TYPES
+        public override AlreVan.GameCommon.IReadOnlyList<string> VALID_GAME_TYPES
         {
             get
             {
@@ -942,7 +940,7 @@ namespace AlreVan.BoardGames.Hive
             }
             else
             {
-                playerWhoGoesFirst = gameSettings.WhoGoesFirst == HiveSetting_WhoGoesFirst.Player_1 ? firstPlayer : secondPlayer;
+                playerWhoGoesFirst = gameSettings.WhoGoesFirst == HiveSetting_WhoGoesFirst.P1 ? firstPlayer : secondPlayer;
             }
 
             this.GameData.ArmyThatWentFirst = playerWhoGoesFirst.Data.PlayerArmyType;
@@ -1114,7 +1112,7 @@ namespace AlreVan.BoardGames.Hive
         }
 
         public static GameOutcome CheckIsGameOver(HiveBoard board, 
-            IReadOnlyList<HivePlayerData> playerDatas,
+            AlreVan.GameCommon.IReadOnlyList<HivePlayerData> playerDatas,
             int numRepeatedPositions)
         {
 

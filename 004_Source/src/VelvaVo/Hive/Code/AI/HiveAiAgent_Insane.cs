@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using AlreVan.BoardGames.BoardGameCommon.AI;
-using AlreVan.BoardGames.BoardGameCommon.GamePieces;
-using AlreVan.BoardGames.BoardGameCommon.Plies;
 using AlreVan.BoardGames.Hive.Controllers;
 using AlreVan.BoardGames.Hive.GamePieces;
 using Microsoft.Xna.Framework;

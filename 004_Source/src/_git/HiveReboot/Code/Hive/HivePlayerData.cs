@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using AlreVan.BoardGames.Hive.GamePieces;
 using AlreVan.BoardGames.BoardGameCommon;
 using AlreVan.GameCommon;
-using AlreVan.GameCommon.Effects;
 using Microsoft.Xna.Framework.Steam;
 using Microsoft.Xna.Framework.Steam.Net;
 

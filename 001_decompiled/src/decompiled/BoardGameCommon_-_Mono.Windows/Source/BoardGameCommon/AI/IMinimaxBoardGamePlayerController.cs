@@ -1,13 +1,8 @@
 using AlreVan.GameCommon;
-using AlreVan.BoardGames.BoardGameCommon.Hive;
-using AlreVan.BoardGames.BoardGameCommon.Connect5;
 
-using AlreVan.BoardGames.BoardGameCommon.Connect4;
 
-using AlreVan.BoardGames.BoardGameCommon.Checkers;
 
 using AlreVan.BoardGames.BoardGameCommon.AI;
-using AlreVan.BoardGames.BoardGameCommon.TicTacToe;
 
 namespace AlreVan.BoardGames.BoardGameCommon.AI
 {

@@ -1,0 +1,6 @@
+namespace AlreVan.BoardGames.BoardGameCommon
+{
+    public interface IBoardCoordF
+    {
+    }
+}

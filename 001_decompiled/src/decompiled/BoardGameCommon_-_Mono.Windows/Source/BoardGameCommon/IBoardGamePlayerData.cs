@@ -1,0 +1,8 @@
+using AlreVan.GameCommon;
+
+namespace AlreVan.BoardGames.BoardGameCommon
+{
+    public interface IBoardGamePlayerData : IPlayerData
+    {
+    }
+}

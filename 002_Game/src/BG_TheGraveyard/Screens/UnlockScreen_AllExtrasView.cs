@@ -1,0 +1,6 @@
+namespace AlreVan.GameCommon.Screens
+{
+    public class UnlockScreen_AllExtrasView : View
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace KiloWatt.Runtime.Support
+{
+    public class Task
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace AlreVan.GameCommon
+{
+    public class TextSprite
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AlreVan.GameCommon.Animations
+{
+    public class Timeline
+    {
+    }
+}

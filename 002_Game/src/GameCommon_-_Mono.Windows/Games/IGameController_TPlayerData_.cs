@@ -1,0 +1,7 @@
+namespace AlreVan.GameCommon
+{
+    public interface IGameController<TPlayerData>
+        where TPlayerData : IPlayerData, new()
+    {
+    }
+}

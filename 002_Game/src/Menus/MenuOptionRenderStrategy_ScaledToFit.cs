@@ -1,0 +1,6 @@
+namespace AlreVan.GameCommon.Menus
+{
+    public class MenuOptionRenderStrategy_ScaledToFit
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AlreVan.GameCommon.Lobbies
+{
+    public class LobbyPlayerSlot_RemotePlayer
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Highscores2
+{
+    public class SessionEstablishedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace AlreVan.BoardGames.Hive
+{
+    public class ControllerMapping
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using AlreVan.GameCommon.Menus;
+
+namespace AlreVan.BoardGames.Hive
+{
+    public class HiveTextMenuView : TextMenuView
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Steamworks
+{
+    public class GamepadTextInputEventArgs : EventArgs
+    {
+    }
+}

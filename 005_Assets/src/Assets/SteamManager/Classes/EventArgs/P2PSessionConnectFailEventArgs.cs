@@ -1,0 +1,8 @@
+using System;
+
+namespace Steamworks
+{
+    public class P2PSessionConnectFailEventArgs : EventArgs
+    {
+    }
+}

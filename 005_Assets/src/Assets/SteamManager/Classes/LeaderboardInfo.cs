@@ -1,0 +1,6 @@
+namespace Steamworks
+{
+    public class LeaderboardInfo
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Microsoft.Xna.Framework.Steam.GamerServices
+{
+    public delegate void FriendResultCallback(FriendGamer friend);
+}

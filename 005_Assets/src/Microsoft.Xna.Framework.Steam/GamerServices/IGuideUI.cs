@@ -1,0 +1,6 @@
+namespace Microsoft.Xna.Framework.Steam.GamerServices
+{
+    public interface IGuideUI
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Microsoft.Xna.Framework.Steam.GamerServices
+{
+    public enum MessageBoxIcon
+    {
+        None,
+        Error,
+        Warning
+    }
+}

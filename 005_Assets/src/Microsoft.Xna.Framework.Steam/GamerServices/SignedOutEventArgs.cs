@@ -1,0 +1,8 @@
+using System;
+
+namespace Microsoft.Xna.Framework.Steam.GamerServices
+{
+    public class SignedOutEventArgs : EventArgs
+    {
+    }
+}

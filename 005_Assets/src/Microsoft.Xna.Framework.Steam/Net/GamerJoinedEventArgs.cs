@@ -1,0 +1,8 @@
+using System;
+
+namespace Microsoft.Xna.Framework.Steam.Net
+{
+    public class GamerJoinedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Microsoft.Xna.Framework.Steam.Net
+{
+    public class NetworkGamer
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Microsoft.Xna.Framework.Steam.Net
+{
+    public enum NetworkSessionType
+    {
+        PlayerMatch
+    }
+}
