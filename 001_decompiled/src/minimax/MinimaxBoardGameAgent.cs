@@ -88,6 +88,21 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
 
         public BetterThan MaxIsBetter;
 
+        /// <summary>
+        /// Sets up an agent for the given player controller: the default look-ahead,
+        /// fresh stats, and the comparisons used to order plies and to keep alpha (max) and beta (min).
+        /// </summary>
+        public MinimaxBoardGameAgent(BoardGamePlayerController<BGPD, BGC> boardGamePlayerController)
+            : base(boardGamePlayerController)
+        {
+            LookAhead = DEFAULT_LOOKAHEAD;
+            LastMoveMinimaxStats = new MinimaxStats();
+            comparePlies_BestFirst = ComparePlies_BestFirst;
+            comparePlies_LowestFirst = ComparePlies_LowestFirst;
+            MaxIsBetter = FirstIsGreaterThanSecond;
+            MinIsBetter = FirstIsLessThanSecond;
+        }
+
         #region CalculateNextMove UI Progress
 
         private void UpdateProgressBar()

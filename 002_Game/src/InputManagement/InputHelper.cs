@@ -150,7 +150,7 @@ namespace AlreVan.GameCommon
 
 		private static Microsoft.Xna.Framework.Color GetPickValue(Microsoft.Xna.Framework.Vector2 MousePosition)
 		{
-			Microsoft.Xna.Framework.Color pickValue = Color.TransparentBlack;
+			Microsoft.Xna.Framework.Color pickValue = Color.Transparent;
 			if (InputEnabled)
 			{
 				if( ! GuideUtil.IsVisible )

@@ -1,11 +1,218 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using AlreVan.GameCommon.Screens;
+
 namespace AlreVan.GameCommon.Lobbies
 {
-    public abstract class LobbyScreen<TGameData, TGameSettings, TPlayerData> : Screen<TGameData, TGameSettings, TPlayerData>
+    /// <summary>
+    /// A screen where players gather in slots before a game.  Local players join an empty slot of
+    /// theirs with Start, say they are ready with A, and back out with B; once enough slots are
+    /// occupied and every occupied slot is ready, the lobby is finished (<see cref="OnFinished"/>).
+    /// In a network game only the host finishes the lobby this way.
+    /// </summary>
+    public abstract class LobbyScreen<TGameData, TGameSettings, TPlayerData> : Screen<TGameData, TGameSettings, TPlayerData>, ILobby
         where TGameData : IGameData<TGameSettings, TPlayerData>, new()
         where TGameSettings : IGameSettings, new()
         where TPlayerData : IPlayerData, new()
     {
-        // SKELETON: placeholder members, to be replaced by the real implementation
-        public virtual void OnFinished() { }
+        private const int SLOTS_TOP = 260;
+        private const int SLOT_SPACING = 10;
+
+        private List<LobbyPlayerSlot> slots = new List<LobbyPlayerSlot>();
+        private List<LobbyPlayerSlotView> slotViews = new List<LobbyPlayerSlotView>();
+        private bool hasFinished;
+
+        public LobbyScreen(Game<TGameData, TGameSettings, TPlayerData> game, string backgroundMusic, int minSlots, int maxSlots)
+            : base(game, backgroundMusic)
+        {
+            MinPlayers = minSlots;
+            MaxPlayers = maxSlots;
+            PreviousScreenIdentifier = ScreenIdentifier.MainMenu;
+
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.B, Keys.Escape, "Back", Back, (LogicalGamerIndex?)null, true));
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.Start, Keys.Space, "Join", Join, (LogicalGamerIndex?)null, true));
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.A, Keys.Enter, "Ready", Ready, (LogicalGamerIndex?)null, true));
+        }
+
+        #region Properties
+
+        /// <summary>
+        /// Where backing out of the lobby goes.
+        /// </summary>
+        public ScreenIdentifier PreviousScreenIdentifier { get; set; }
+
+        public IGameController<TGameData, TGameSettings, TPlayerData> Controller
+        {
+            get { return Game.Controller; }
+        }
+
+        public int MinPlayers { get; set; }
+        public int MaxPlayers { get; set; }
+
+        public int NumSlots
+        {
+            get { return slots.Count; }
+        }
+
+        #endregion
+
+        #region Slots
+
+        public LobbyPlayerSlot GetSlot(int index)
+        {
+            return slots[index];
+        }
+
+        public void ClearSlots()
+        {
+            for (int i = 0; i < slotViews.Count; i++)
+            {
+                ForegroundLayer.RemoveView(slotViews[i]);
+            }
+            slotViews.Clear();
+            slots.Clear();
+        }
+
+        public void AddSlot(LobbyPlayerSlot slot)
+        {
+            if (slots.Count >= MaxPlayers)
+            {
+                Logger.log(LogLevel.WARNING, "Lobby already has its " + MaxPlayers + " slots; slot for " + slot.GetPlayerName() + " not added.");
+                return;
+            }
+
+            slots.Add(slot);
+
+            LobbyPlayerSlotView view = new LobbyPlayerSlotView(slot);
+            view.Position = new Vector2(
+                (GameBase.TargetScreenSize.Width - LobbyPlayerSlotView.WIDTH) / 2,
+                SLOTS_TOP + (slotViews.Count * (LobbyPlayerSlotView.HEIGHT + SLOT_SPACING)));
+            slotViews.Add(view);
+            ForegroundLayer.AddView(view);
+        }
+
+        private LobbyPlayerSlot GetLocalSlot(LogicalGamerIndex lgi)
+        {
+            for (int i = 0; i < slots.Count; i++)
+            {
+                if (slots[i].LogicalGamerIndex.HasValue && slots[i].LogicalGamerIndex.Value == lgi)
+                    return slots[i];
+            }
+            return null;
+        }
+
+        #endregion
+
+        #region Gamer Actions
+
+        private void Join(LogicalGamerIndex lgi)
+        {
+            LobbyPlayerSlot slot = GetLocalSlot(lgi);
+            if (slot != null && !slot.IsOccupied)
+            {
+                slot.IsOccupied = true;
+                Sound.PlayEffect(HiveSound.Menu_Click);
+            }
+        }
+
+        private void Ready(LogicalGamerIndex lgi)
+        {
+            LobbyPlayerSlot slot = GetLocalSlot(lgi);
+            if (slot != null && slot.IsOccupied && !slot.IsReady)
+            {
+                slot.IsReady = true;
+                Sound.PlayEffect(HiveSound.Menu_Click);
+            }
+        }
+
+        /// <summary>
+        /// A ready player is no longer ready; otherwise the player leaves the slot, and when no local
+        /// player is left holding the lobby, the lobby is left.
+        /// </summary>
+        private void Back(LogicalGamerIndex lgi)
+        {
+            LobbyPlayerSlot slot = GetLocalSlot(lgi);
+            if (slot != null && slot.IsReady)
+            {
+                slot.IsReady = false;
+                return;
+            }
+
+            if (slot != null && slot.IsOccupied)
+            {
+                slot.IsOccupied = false;
+            }
+
+            for (int i = 0; i < slots.Count; i++)
+            {
+                if (slots[i].IsPreventingBackingOutOfLobby())
+                    return;
+            }
+            Game.Data.NextScreenIdentifier = PreviousScreenIdentifier;
+        }
+
+        #endregion
+
+        #region Screen
+
+        protected override void OnEnabledChanged(object sender, EventArgs args)
+        {
+            if (Enabled)
+            {
+                hasFinished = false;
+            }
+            base.OnEnabledChanged(sender, args);
+        }
+
+        public override void UpdateInternal(GameTime gameTime)
+        {
+            base.UpdateInternal(gameTime);
+
+            for (int i = 0; i < slots.Count; i++)
+            {
+                slots[i].Update(gameTime);
+            }
+
+            if (!hasFinished && IsEveryoneReady() && !IsNetworkClient())
+            {
+                OnFinished();
+            }
+        }
+
+        /// <summary>
+        /// Enough slots are occupied and every occupied slot is ready.
+        /// </summary>
+        private bool IsEveryoneReady()
+        {
+            int occupied = 0;
+            for (int i = 0; i < slots.Count; i++)
+            {
+                if (slots[i].IsOccupied)
+                {
+                    if (!slots[i].IsReady)
+                        return false;
+                    occupied++;
+                }
+            }
+            return occupied >= MinPlayers;
+        }
+
+        private bool IsNetworkClient()
+        {
+            return Game.Data.NetworkSession != null && !Game.Data.NetworkSession.IsDisposed && !Game.Data.NetworkSession.IsHost;
+        }
+
+        /// <summary>
+        /// The lobby is done: the players go on to the game.  Subclasses set up the game's players
+        /// and call this.
+        /// </summary>
+        public virtual void OnFinished()
+        {
+            hasFinished = true;
+        }
+
+        #endregion
     }
 }

@@ -76,7 +76,7 @@ namespace AlreVan.BoardGames.Hive.AI
 			if( calcdNextPly == null )
 			{
 				//	If a valid placement wasn't found, try to move a Piece that can be moved.
-				HivePlayerArmyType activePlayer						= player.GameController.GameData.GetActivePlayer().Data.PlayerArmyType;
+				HivePlayerArmyType activePlayer						= (HivePlayerArmyType)player.GameController.GameData.GetActivePlayer().Data.PlayerArmyType;
 
 				if( player.Player.Data.QueenHasBeenPlaced )
 				{
@@ -93,7 +93,7 @@ namespace AlreVan.BoardGames.Hive.AI
 							if( topOfStackPiece.Owner == player.Player.Data.PlayerArmyType )
 							{
 								MovementRestriction restriction		= null;
-								IReadOnlyList< BoardCoord2D > validMoves	= topOfStackPiece.GetValidMoves( player.GameController.GameData.Board,
+								AlreVan.GameCommon.IReadOnlyList< BoardCoord2D > validMoves	= topOfStackPiece.GetValidMoves( player.GameController.GameData.Board,
 																													 occupiedSpace,
 																													 activePlayer,
 																													 out restriction );

@@ -192,7 +192,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
             HiveSpace hiveSpace;
             bool isEmptyOrCoordToIgnore;
 
-            IReadOnlyList<BoardCoord2D> adjacentCoords = space.GetContiguousAdjacentCoords();
+            AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> adjacentCoords = space.GetContiguousAdjacentCoords();
 
             for (int i = 0; i < adjacentCoords.Count; i++)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Steamworks;
 using AlreVan.GameCommon;
+using FakeNunit = AlreVan.GameCommon.FakeNunit;
 using AlreVan.BoardGames.BoardGameCommon;
 using AlreVan.BoardGames.BoardGameCommon.AI;
 using AlreVan.BoardGames.Hive.AI;
@@ -164,7 +165,7 @@ namespace AlreVan.BoardGames.Hive
 
                 HiveBoard board = GameController.GameData.Board;
                 HivePlayerData activePlayerData = Player.Data;
-                HivePlayerData inactivePlayerData = GameController.GameData.GetPlayerByPlayerArmyType(activePlayerData.PlayerArmyType.OtherType()).Data;
+                HivePlayerData inactivePlayerData = (HivePlayerData)GameController.GameData.GetPlayerByPlayerArmyType(activePlayerData.PlayerArmyType.OtherType()).Data;
 
                 //check for double passes... see if the plies are pass plies
                 if (plyToUndo is HivePly_Pass)
@@ -244,7 +245,7 @@ namespace AlreVan.BoardGames.Hive
                     Player.Data.LastMoveWasAutomaticallyPassed = true;
 
                     //consider for achievements
-                    IPlayer<HivePlayerData> otherPlayer = GameController.GameData.GetPlayerByPlayerArmyType(Player.Data.PlayerArmyType.OtherType());
+                    IPlayer<HivePlayerData> otherPlayer = (IPlayer<HivePlayerData>)GameController.GameData.GetPlayerByPlayerArmyType(Player.Data.PlayerArmyType.OtherType());
                     if (otherPlayer.IsLocalHuman && otherPlayer.Data.GamerTag == Steam.GetUserAccountID().ToString())
                     {
                         if (!Steam.Stats.HasEarnedAchievement("ACH_BLOCKMOVES"))
@@ -403,7 +404,7 @@ namespace AlreVan.BoardGames.Hive
                     if (hgp != null && hgp.Owner == activePlayerData.PlayerArmyType)
                     {
                         MovementRestriction restriction = null;
-                        IReadOnlyList<BoardCoord2D> validMoves = hgp.GetValidMoves(node.Board, hiveSpace, buildingPlayer, out restriction);
+                        AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> validMoves = hgp.GetValidMoves(node.Board, hiveSpace, buildingPlayer, out restriction);
                         for (int m = 0; m < validMoves.Count; m++)
                         {
                             BoardCoord2D newLocation = validMoves[m];

@@ -31,10 +31,10 @@ namespace AlreVan.BoardGames.Hive.Views
 			this.GameData.PauseStateChanged += this.GameData_PauseStateChanged;
             this.GameData.PlyAnimationFinished += this.GameData_PlayAnimationFinished;
 
-            this._player1Representation = new PlayerRepresentation(this.GameData, player: null, position: PlayerPosition.Left);
+            this._player1Representation = new PlayerRepresentation(this.GameData, Player: null, PlayerPosition: PlayerPosition.Left);
             base.AddView(this._player1Representation);
 
-            this._player2Representation = new PlayerRepresentation(this.GameData, player: null, position: PlayerPosition.Right);
+            this._player2Representation = new PlayerRepresentation(this.GameData, Player: null, PlayerPosition: PlayerPosition.Right);
             base.AddView(this._player2Representation);
 		}
 

@@ -121,7 +121,19 @@ namespace AlreVan.BoardGames.BoardGameCommon {
             this.Reset();
         }
         
-        public virtual void Dispose() { } // SKELETON: placeholder, to be replaced by the real implementation
+        /// <summary>
+        /// Gives the spaces (and the pieces on them) back to their pools, empties the board,
+        /// and gives the board back to its pool.
+        /// </summary>
+        public virtual void Dispose() {
+            foreach (TBoardSpace space in spaces.Values) {
+                space.Dispose();
+            }
+            spaces.Clear();
+            pieces.Clear();
+            _possibleMoves.Clear();
+            Factory<TBoard>.Release( this as TBoard );
+        }
 
         // In lieu of constructors
         public void Initialize() { Reset(); }
@@ -180,6 +192,19 @@ namespace AlreVan.BoardGames.BoardGameCommon {
             bool b    = false;
             if( !spaces.ContainsKey(Space.Coord) ) {
                 spaces[ Space.Coord ]      = Space;
+                b                           = true;
+            }
+            return b;
+        }
+
+        /// <summary>
+        /// Takes a space off the board and gives it back to its pool.
+        /// </summary>
+        protected bool RemoveSpace(TBoardSpace Space) {
+            bool b    = false;
+            if( spaces.ContainsKey(Space.Coord) ) {
+                spaces.Remove( Space.Coord );
+                Space.Dispose();
                 b                           = true;
             }
             return b;

@@ -136,7 +136,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
             restriction = MovementRestriction.None;
             if(Board is TBoardType && Space is TSpaceType)
             {
-                IReadOnlyList<TBoardCoord> c = this.GetValidMoves((TBoardType)Board, (TSpaceType)Space, (TPlayerArmyType)playerWhoseTurnItIs, out restriction);
+                AlreVan.GameCommon.IReadOnlyList<TBoardCoord> c = this.GetValidMoves((TBoardType)Board, (TSpaceType)Space, (TPlayerArmyType)playerWhoseTurnItIs, out restriction);
                 for(int i = 0; i < c.Count; i++)
                 {
                     ret.Add(c[i]);

@@ -75,7 +75,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
         public virtual IPlayer<TPlayerData> PlayerIsDoneWithTurn()
         {
             IPlayer<TPlayerData> previouslyActivePlayer;
-            IReadOnlyList<IPlayer<TPlayerData>> players = this.GameData.Players;
+            AlreVan.GameCommon.IReadOnlyList<IPlayer<TPlayerData>> players = this.GameData.Players;
             if (players.Count > 0)
             {
                 int prevIndex = 0;

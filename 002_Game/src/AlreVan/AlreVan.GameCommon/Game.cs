@@ -255,10 +255,12 @@ namespace AlreVan.GameCommon
 				}
 
 				//We have to toggle fullScreen mode because changing screen dimensions won't do anything otherwise.
+				Window.ClientSizeChanged -= Window_ClientSizeChanged;
 				graphics.IsFullScreen = true;
 				graphics.ApplyChanges();
 				graphics.IsFullScreen = false;
 				graphics.ApplyChanges();
+				Window.ClientSizeChanged += Window_ClientSizeChanged;
 				GameBase.Resize();
 			}
 			Logger.log(LogLevel.INFO, "Finished setting initial game window size: " + graphics.PreferredBackBufferWidth + "x" + graphics.PreferredBackBufferHeight);
@@ -287,7 +289,7 @@ namespace AlreVan.GameCommon
 		public IScreen GetScreenByIdentifier(ScreenIdentifier screenIdentifier)
 		{
 			IScreen screen = null;
-			if (AllScreens.ContainsKey(screenIdentifier))
+			if (AllScreens != null && AllScreens.ContainsKey(screenIdentifier))
 			{
 				screen = AllScreens[screenIdentifier];
 			}
@@ -308,9 +310,12 @@ namespace AlreVan.GameCommon
 				graphics.PreferredBackBufferHeight = Window.ClientBounds.Height;
 			}
 
+			// MonoGame raises ClientSizeChanged again from ApplyChanges; don't handle our own change.
+			Window.ClientSizeChanged -= Window_ClientSizeChanged;
 			graphics.ApplyChanges();
+			Window.ClientSizeChanged += Window_ClientSizeChanged;
 			GameBase.Resize();
-			GetScreenByIdentifier(CurrentScreenIdentifier).Resize();
+			GetScreenByIdentifier(CurrentScreenIdentifier)?.Resize();
 
 			Logger.log(LogLevel.INFO, "Finished resize game window");
 		}

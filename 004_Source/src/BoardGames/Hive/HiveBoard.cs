@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 using AlreVan.BoardGames.BoardGameCommon;
 using AlreVan.BoardGames.Hive.GamePieces;
 using AlreVan.GameCommon;
+using FakeNunit = AlreVan.GameCommon.FakeNunit;
 
 namespace AlreVan.BoardGames.Hive
 {

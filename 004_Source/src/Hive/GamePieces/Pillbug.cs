@@ -122,7 +122,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
 					}
 					else
 					{
-						if (!board.QueenHasBeenPlaced(mySpace.GetTopOccupant().Owner))
+						if (!board.QueenHasBeenPlaced((HivePlayerArmyType)mySpace.GetTopOccupant().Owner))
 							restriction = HiveMovementRestriction.Queen_Not_Placed_Yet;
 						else
 							restriction = HiveMovementRestriction.FreedomToMove;

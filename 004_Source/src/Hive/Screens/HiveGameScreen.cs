@@ -52,7 +52,7 @@ namespace AlreVan.BoardGames.Hive.Screens {
 
 			// Pause
 			_mainLegend.AddLegendEntry(
-				new LegendHiddenEntry( Buttons.Start, Keys.Escape, "Pause", PauseGame )
+				new LegendHiddenEntry( Buttons.Start, Keys.Escape, "Pause", PauseGame, null )
 			);
 		}
 

@@ -884,8 +884,8 @@ namespace AlreVan.BoardGames.Hive.Views {
                     this.PointAtQueen(((Queen)(GamePiece)), true);
                     pp.Insect.PositionChanged += this.Insect_PositionChanged;
                 }
-                ((Tile)(pp.Tile)).IsHighlighted = true;
-                ((Tile)(pp.Tile)).HighlightColor = Color.FromNonPremultiplied(255, 0, 0, 255);
+                pp.Tile.IsHighlighted = true;
+                pp.Tile.HighlightColor = Color.FromNonPremultiplied(255, 0, 0, 255);
                 this.AddVisual(pp.Tile);
                 this.AddVisual(pp.Insect);
             }

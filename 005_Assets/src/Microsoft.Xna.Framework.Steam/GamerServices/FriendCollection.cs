@@ -1,6 +1,11 @@
+using System.Collections.ObjectModel;
+
 namespace Microsoft.Xna.Framework.Steam.GamerServices
 {
-    public class FriendCollection
+    /// <summary>
+    /// A list of the Steam user's friends.
+    /// </summary>
+    public class FriendCollection : Collection<FriendGamer>
     {
     }
 }

@@ -1,4 +1,7 @@
 namespace Microsoft.Xna.Framework.Steam.GamerServices
 {
-    public delegate void FriendResultCallback(FriendGamer friend);
+    /// <summary>
+    /// Receives the friends chosen in a friend selector.
+    /// </summary>
+    public delegate void FriendResultCallback(FriendCollection friends);
 }

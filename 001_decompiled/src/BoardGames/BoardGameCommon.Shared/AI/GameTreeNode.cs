@@ -99,7 +99,20 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
             }
         }
 
-        public virtual void Dispose() { } // SKELETON: placeholder, to be replaced by the real implementation
+        /// <summary>
+        /// Gives the board and the player datas of this node back to their pools, then the node itself.
+        /// </summary>
+        public virtual void Dispose() {
+            if( Board != null ) {
+                Board.Dispose();
+                Board   = default(BT);
+            }
+            for (int i = 0; i < _playerDatas.Count; i++) {
+                _playerDatas[i].Dispose();
+            }
+            _playerDatas.Clear();
+            Factory<GTN>.Release( this as GTN );
+        }
 
         #region IInitializeable
         public void Initialize() { throw new NotSupportedException(); }
@@ -107,7 +120,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
         public void Initialize(int Capacity) { throw new NotSupportedException(); }
         public void Initialize(object A) { throw new NotSupportedException(); }
         public virtual void Initialize(object A, object B) {
-            if( A is BT && B is BGPD[] || B is IList<BGPD> || B is IReadOnlyList<BGPD> || B is IEnumerable<BGPD> ) {
+            if( A is BT && B is BGPD[] || B is IList<BGPD> || B is AlreVan.GameCommon.IReadOnlyList<BGPD> || B is IEnumerable<BGPD> ) {
                 Board       = (BT) A;
                 _playerDatas.Initialize( B );
             }

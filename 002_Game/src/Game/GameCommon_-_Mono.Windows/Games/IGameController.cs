@@ -57,7 +57,7 @@ namespace AlreVan.GameCommon
         /// </summary>
         void Initialize();
 
-        void NewGame(bool maintainPlayers);
+        void NewGame(bool maintainPlayers = false);
 
         void StartRematch();
 

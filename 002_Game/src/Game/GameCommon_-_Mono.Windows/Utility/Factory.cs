@@ -66,11 +66,12 @@ namespace AlreVan.GameCommon
         }
 
         /// <summary>
-        /// Creates an instance and copies the state of Source into it.
+        /// Takes an instance and copies the state of Source into it (CopyTo sets the whole state, so no
+        /// Initialize is called: several types support only CopyTo as their way of being made).
         /// </summary>
         public static T Copy(T Source)
         {
-            T item = Create();
+            T item = Take();
             Source.CopyTo(item);
             return item;
         }

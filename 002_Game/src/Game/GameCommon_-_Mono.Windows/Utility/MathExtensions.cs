@@ -15,6 +15,14 @@ namespace AlreVan.GameCommon
         }
 
         /// <summary>
+        /// The value limited to the range [Min, Max].
+        /// </summary>
+        public static float Clamp(this float Value, float Min, float Max)
+        {
+            return MathHelper.Clamp(Value, Min, Max);
+        }
+
+        /// <summary>
         /// The angle, in radians, between two vectors.
         /// </summary>
         public static float AngleBetween(Vector3 A, Vector3 B)

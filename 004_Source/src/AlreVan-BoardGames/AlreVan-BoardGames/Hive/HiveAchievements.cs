@@ -74,7 +74,7 @@ namespace AlreVan.BoardGames.Hive
 				playerController.Player.Data.GamerTag == Steam.GetUserAccountID().ToString() )
 			{
 				// This player awards the acievements; they must be local human!
-				HivePlayer opponent = (HivePlayer)playerController.GameController.GameData.GetPlayerByPlayerArmyType( playerController.Player.Data.PlayerArmyType.OtherType() );
+				IPlayer<HivePlayerData> opponent = (IPlayer<HivePlayerData>)playerController.GameController.GameData.GetPlayerByPlayerArmyType( playerController.Player.Data.PlayerArmyType.OtherType() );
 
 				if ( !Steam.Stats.HasEarnedAchievement( ACH_PIN_5 ) )
 				{

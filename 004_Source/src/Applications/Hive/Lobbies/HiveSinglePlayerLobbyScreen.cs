@@ -50,12 +50,12 @@ namespace AlreVan.BoardGames.Hive
 
 			LocalPlayer<HivePlayerData, HivePlayerArmyType> localPlayer = new LocalPlayer<HivePlayerData,HivePlayerArmyType>(HivePlayerArmyType.White);
 			localPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.One;
-			localPlayer.Controller = new HiveLocalPlayerController(localPlayer,Game.Controller);
+			localPlayer.Controller = new HiveLocalPlayerController(localPlayer,(HiveController)Game.Controller);
 
 			Game.Data.AddPlayer(localPlayer);
 
 			LocalPlayer<HivePlayerData, HivePlayerArmyType> computerPlayer = new LocalPlayer<HivePlayerData, HivePlayerArmyType>(HivePlayerArmyType.Black);
-			computerPlayer.Controller = new Hive.Controllers.HiveComputerPlayerController(computerPlayer,Game.Controller);
+			computerPlayer.Controller = new Hive.Controllers.HiveComputerPlayerController(computerPlayer,(HiveController)Game.Controller);
 
 			AI.HiveAiAgent_Easy agent = new AI.HiveAiAgent_Easy((Controllers.HiveComputerPlayerController) computerPlayer.Controller);
 			((Controllers.HiveComputerPlayerController) computerPlayer.Controller).SetAgent(agent);

@@ -81,7 +81,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                     }
                     else
                     {
-                        if (!board.QueenHasBeenPlaced(mySpace.GetTopOccupant().Owner))
+                        if (!board.QueenHasBeenPlaced((HivePlayerArmyType)mySpace.GetTopOccupant().Owner))
                             restriction = HiveMovementRestriction.Queen_Not_Placed_Yet;
                         else
                             restriction = HiveMovementRestriction.FreedomToMove;
@@ -123,7 +123,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                     {
                         HiveSpace underneathPiece = this.Space;
                         this.Space = null;
-                        foreach (BoardCoord2D coord in mySpace.AdjacentCoords)
+                        foreach (BoardCoord2D coord in mySpace.AdjacentCoords.GetRange(0, mySpace.AdjacentCoords.Count))
                         {
                             if (IsFreeToMoveTo(board, mySpace, coord))
                             {
@@ -233,7 +233,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
 
         public override bool IsFreeToMoveFrom(HiveBoard board, HiveSpace originalSpace)
         {
-            return !IsCovered(originalSpace) && board.QueenHasBeenPlaced(originalSpace.GetTopOccupant().Owner);
+            return !IsCovered(originalSpace) && board.QueenHasBeenPlaced((HivePlayerArmyType)originalSpace.GetTopOccupant().Owner);
         }
         public override bool IsFreeToMoveTo(HiveBoard board, HiveSpace originalSpace, BoardCoord2D destination)
         {

@@ -25,7 +25,7 @@ namespace AlreVan.BoardGames.Hive.AI
                                                                        {(int)HiveGamePieceType.Beetle, 4.0/100 },
                                                                        {(int)HiveGamePieceType.Grasshopper, 70.0/100 },
                                                                        {(int)HiveGamePieceType.Ladybug, 0.0/100 },
-                                                                       {(int)HiveGamePieceType.Ant, 25.0/100 } };
+                                                                       {(int)HiveGamePieceType.Spider, 25.0/100 } };
         }
 
 

@@ -24,7 +24,7 @@ namespace AlreVan.BoardGames.Hive.AI
                                                                        {(int)HiveGamePieceType.Beetle, 25.0/100 },
                                                                        {(int)HiveGamePieceType.Grasshopper, 25.0/100 },
                                                                        {(int)HiveGamePieceType.Ladybug, 0.0/100 },
-                                                                       {(int)HiveGamePieceType.Ant, 25.0/100 } };
+                                                                       {(int)HiveGamePieceType.Spider, 25.0/100 } };
 
             if (BoardGamePlayerController.GameController.GameData.GameSettings.PillbugEnabled)
             {
@@ -32,7 +32,7 @@ namespace AlreVan.BoardGames.Hive.AI
                                                                             {(int)HiveGamePieceType.Beetle, 20.0/100 },
                                                                             {(int)HiveGamePieceType.Grasshopper, 20.0/100 },
                                                                             {(int)HiveGamePieceType.Ladybug, 0.0/100 },
-                                                                            {(int)HiveGamePieceType.Ant, 20.0/100 },
+                                                                            {(int)HiveGamePieceType.Spider, 20.0/100 },
                                                                             {(int)HiveGamePieceType.Pillbug, 20.0/100 } };
             }
         }

@@ -192,7 +192,7 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 			thisPlayer.Data.LogicalGamerIndex = LogicalGamerIndex.One;
 			thisPlayer.Controller = new HiveLocalPlayerController(thisPlayer, (HiveController)Game.Controller);
 
-			Player.RemotePlayer<HivePlayerData, HivePlayerArmyType> otherPlayer = new Player.RemotePlayer<HivePlayerData, HivePlayerArmyType>(HivePlayerArmyType.Black, this.remoteSlot.GetNetworkGamer());
+			AlreVan.GameCommon.Player.RemotePlayer<HivePlayerData, HivePlayerArmyType> otherPlayer = new AlreVan.GameCommon.Player.RemotePlayer<HivePlayerData, HivePlayerArmyType>(HivePlayerArmyType.Black, this.remoteSlot.GetNetworkGamer());
 			otherPlayer.Controller = new HiveRemotePlayerController(otherPlayer, (HiveController)Game.Controller);
 			otherPlayer.Data.GamerPicture = this.remoteSlot.GetGamerPicture();
 			//let's download this guy's steam stats so we can display on the side how well he's done before

@@ -749,7 +749,7 @@ namespace AlreVan.BoardGames.Hive.Views
 			this._buttonLegend.NonPickableDropShadowColor = Color.White;
 			if (PlayerPosition == PlayerPosition.Left)
 			{
-				this._buttonLegend.CornerIsAt = Direction.SouthWest;
+				this._buttonLegend.CornerIsAt = Direction.TopLeft;
 				Rectangle titleSafeArea = MotiveUtil.GetTitleSafeArea_WithWindowsScaling();
 				int y = (int)this._frame.Position.Y;
 				y = Math.Max(y, titleSafeArea.Y);
@@ -757,7 +757,7 @@ namespace AlreVan.BoardGames.Hive.Views
 			}
 			else
 			{
-				this._buttonLegend.CornerIsAt = Direction.SouthEast;
+				this._buttonLegend.CornerIsAt = Direction.BottomRight;
 				Rectangle titleSafeArea = MotiveUtil.GetTitleSafeArea_WithWindowsScaling();
 				int y = (int)(this._frame.Position.Y + this._frame.TextureBounds.Height);
 				y = Math.Min(y, titleSafeArea.Y + titleSafeArea.Height);
@@ -781,7 +781,7 @@ namespace AlreVan.BoardGames.Hive.Views
                 
 
             _playerLegend = new LegendView_Vertical(true);
-            _playerLegend.AddLegendEntry(new LegendButtonEntry(Buttons.RightShoulder, Keys.C, "Chat", Chat, LogicalGamerIndex.P1, true));
+            _playerLegend.AddLegendEntry(new LegendButtonEntry(Buttons.RightShoulder, Keys.C, "Chat", Chat, LogicalGamerIndex.One, true));
 			AddView(_playerLegend);
             SetGameData(GameData);
             SetPlayer(Player, false);

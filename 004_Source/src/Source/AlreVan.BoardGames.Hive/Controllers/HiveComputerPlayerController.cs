@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 
 using AlreVan.GameCommon;
+using FakeNunit = AlreVan.GameCommon.FakeNunit;
 using AlreVan.BoardGames.Hive.AI;
 
 namespace AlreVan.BoardGames.Hive.Controllers

@@ -26,7 +26,10 @@ namespace Steamworks.Messages
         k_EMsgVoiceChatData = 702,
         k_EMsgRematchBegin = 800,
         k_EMsgRematchRequest = 801,
-        k_EForceDWORD = 0x7fffffff
+        k_EForceDWORD = 0x7fffffff,
+        EMsgServerFailed = k_EMsgServerFailAuthentication,
+        EMsgClientQuit = k_EMsgClientLeavingServer,
+        EMsgChatRematchRequest = k_EMsgRematchRequest
     }
 
     public interface ISteamGameMessages

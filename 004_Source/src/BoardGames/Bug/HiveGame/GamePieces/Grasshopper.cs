@@ -156,7 +156,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                 if (this.Owner == playerWhoseTurnItIs)
                 {
                     MovementRestriction restriction = null;
-                    IReadOnlyList<BoardCoord2D> validMoves = GetValidMoves(board, mySpace, playerWhoseTurnItIs, out restriction);
+                    AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> validMoves = GetValidMoves(board, mySpace, playerWhoseTurnItIs, out restriction);
 
                     if (validMoves.Contains(destination))
                     {

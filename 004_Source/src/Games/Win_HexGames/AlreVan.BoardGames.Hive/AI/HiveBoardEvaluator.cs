@@ -193,7 +193,7 @@ namespace AlreVan.BoardGames.Hive.AI
 			HivePlayerData friendlyPlayerData = Player.Data;
 			HivePlayerData enemyPlayerData;
 			{
-				IReadOnlyList<HivePlayerData> playerDatas = node.PlayerDatas;
+				AlreVan.GameCommon.IReadOnlyList<HivePlayerData> playerDatas = node.PlayerDatas;
 				enemyPlayerData = (playerDatas[0].PlayerArmyType == friendlyPlayerData.PlayerArmyType ?
 				                   playerDatas[1] :
 				                   playerDatas[0]);
@@ -416,7 +416,7 @@ namespace AlreVan.BoardGames.Hive.AI
 			HivePlayerData player = Player.Data;
 			HivePlayerData enemyPlayerData;
 			{
-				IReadOnlyList<HivePlayerData> playerDatas = node.PlayerDatas;
+				AlreVan.GameCommon.IReadOnlyList<HivePlayerData> playerDatas = node.PlayerDatas;
 				enemyPlayerData = (playerDatas[0].PlayerArmyType == player.PlayerArmyType ?
 				                   playerDatas[1] :
 				                   playerDatas[0]);
@@ -447,7 +447,7 @@ namespace AlreVan.BoardGames.Hive.AI
 					double pScore = pieceScore[(int)type];
 					
 					MovementRestriction movementRestriction = null;
-					IReadOnlyList<BoardCoord2D> moves = bottomOccupant.GetValidMoves(node.Board, space, winningArmyTypeIfNodeIsResolved, out movementRestriction);
+					AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> moves = bottomOccupant.GetValidMoves(node.Board, space, winningArmyTypeIfNodeIsResolved, out movementRestriction);
 
 					int numMoves = bottomOccupant.IsCovered(space) ? 0 : moves.Count;
 

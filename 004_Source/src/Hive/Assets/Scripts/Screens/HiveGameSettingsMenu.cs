@@ -42,7 +42,7 @@ namespace AlreVan.BoardGames.Hive.Screens
 
 			int labelCenter = (int)(Width * .36f);
 
-			int labelRight = labelCenter - label.Width;
+			int labelRight = labelCenter - (int)label.Width;
 			int labelTop = (int)((Height - label.Height)*.5f);
 
 			label.Position = new Vector2((float)labelRight, (float)labelTop);

@@ -1385,10 +1385,10 @@ namespace AlreVan.BoardGames.Hive
 
         public void HighlightValidMovements()
         {
-            HivePlayerArmyType playerArmyType = GameData.GetActivePlayer().Data.PlayerArmyType;
+            HivePlayerArmyType playerArmyType = (HivePlayerArmyType)GameData.GetActivePlayer().Data.PlayerArmyType;
 
             MovementRestriction movementRestriction;
-            IReadOnlyList<BoardCoord2D> validSpaces = GameData.SelectedPiece.GetValidMoves(GameData.Board, SpaceBeingMovedFrom,
+            AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> validSpaces = GameData.SelectedPiece.GetValidMoves(GameData.Board, SpaceBeingMovedFrom,
                 playerArmyType, out movementRestriction);
 
             GameData.Board.SetPossibleMoves(validSpaces);
@@ -1533,7 +1533,7 @@ namespace AlreVan.BoardGames.Hive
             HivePlayerController playerController,
             BoardCoord2D destinationToMovePieceTo)
         {
-            IBoardSpace spaceGettingFrom = SpaceBeingMovedFrom;
+            HiveSpace spaceGettingFrom = SpaceBeingMovedFrom;
 
             HivePly_Movement ply = Factory<HivePly_Movement>.Create(
                     spaceGettingFrom.Coord, destinationToMovePieceTo);

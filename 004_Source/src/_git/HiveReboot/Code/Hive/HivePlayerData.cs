@@ -12,7 +12,7 @@ namespace AlreVan.BoardGames.Hive
     {
         public BList<HiveGamePieceType> selectableTiles;
 
-        public Dictionary<int, BSet<IHiveGamePiece>> TilesForPlacement { get; private set; }
+        public Dictionary<int, BSet<IHiveGamePiece>> TilesForPlacement { get; private set; } = new Dictionary<int, BSet<IHiveGamePiece>>();
 
         public bool OutOfTiles { get; private set; }
         public bool QueenHasBeenPlaced { get; private set; }

@@ -4,5 +4,11 @@ namespace Steamworks
 {
     public class DlcInstalledEventArgs : EventArgs
     {
+        public readonly uint appId;
+
+        public DlcInstalledEventArgs(uint appId)
+        {
+            this.appId = appId;
+        }
     }
 }

@@ -4,5 +4,11 @@ namespace Steamworks
 {
     public class LeaderboardEventArgs : EventArgs
     {
+        public readonly Leaderboard leaderboard;
+
+        public LeaderboardEventArgs(Leaderboard leaderboard)
+        {
+            this.leaderboard = leaderboard;
+        }
     }
 }

@@ -4,5 +4,11 @@ namespace Steamworks
 {
     public class ResultCodeEventArgs : EventArgs
     {
+        public readonly int resultCode;
+
+        public ResultCodeEventArgs(int resultCode)
+        {
+            this.resultCode = resultCode;
+        }
     }
 }

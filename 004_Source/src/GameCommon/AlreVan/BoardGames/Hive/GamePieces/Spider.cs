@@ -219,7 +219,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                 return;
             }
 
-            IReadOnlyList<BoardCoord2D> adjacentCoords = currentSpace.GetContiguousAdjacentCoords();
+            AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> adjacentCoords = currentSpace.GetContiguousAdjacentCoords();
             for (int index = 0; index < adjacentCoords.Count; index++)
             {
                 BoardCoord2D coord = adjacentCoords[index];
@@ -284,7 +284,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                 if (Owner == playerWhoseTurnItIs)
                 {
                     MovementRestriction restrictionHack;
-                    IReadOnlyList<BoardCoord2D> movesList = GetValidMoves(board, mySpace, playerWhoseTurnItIs, out restrictionHack);
+                    AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> movesList = GetValidMoves(board, mySpace, playerWhoseTurnItIs, out restrictionHack);
                     isValid = movesList.Contains(destination);
                 }
 

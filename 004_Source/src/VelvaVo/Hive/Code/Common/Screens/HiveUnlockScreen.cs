@@ -75,7 +75,7 @@ namespace AlreVan.BoardGames.Hive.Screens
             base.UpdateInternal(gameTime);
 
             PlayerIndex playerIndex = LogicalGamer.GetPlayerIndex(LogicalGamerIndex.One);
-            GamePadState playerOneGamePadState = InputHelper.GamePads[playerIndex];
+            GamePadHelper playerOneGamePadState = InputHelper.GamePads[playerIndex];
             bool isCaptainLoungeShorcutPressed = (!GuideUtil.IsVisible && playerOneGamePadState.WasPressed(Buttons.A));
             if (isCaptainLoungeShorcutPressed)
             {

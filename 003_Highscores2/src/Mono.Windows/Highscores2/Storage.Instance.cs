@@ -1,8 +1,0 @@
-namespace Highscores2
-{
-    public class Storage
-    {
-        // SKELETON
-        public delegate bool HighscoreFilter(Highscore score);
-    }
-}

@@ -1,0 +1,15 @@
+namespace Steamworks
+{
+    /// <summary>
+    /// Steam result codes (values as in Steamworks' steamclientpublic.h).
+    /// </summary>
+    public enum EResult
+    {
+        k_EResultOK = 1,
+        k_EResultFail = 2,
+        k_EResultNoConnection = 3,
+        k_EResultAccessDenied = 15,
+        k_EResultTimeout = 16,
+        k_EResultLimitExceeded = 25
+    }
+}
