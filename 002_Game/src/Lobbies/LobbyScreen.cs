@@ -31,9 +31,10 @@ namespace AlreVan.GameCommon.Lobbies
             MaxPlayers = maxSlots;
             PreviousScreenIdentifier = ScreenIdentifier.MainMenu;
 
-            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.B, Keys.Escape, "Back", Back, (LogicalGamerIndex?)null, true));
-            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.Start, Keys.Space, "Join", Join, (LogicalGamerIndex?)null, true));
-            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.A, Keys.Enter, "Ready", Ready, (LogicalGamerIndex?)null, true));
+            // Each gamer's presses are handled in UpdateInternal, so the legend only shows the keys.
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.B, Keys.Escape, "Back", null, (LogicalGamerIndex?)null, false));
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.Start, Keys.Space, "Join", null, (LogicalGamerIndex?)null, false));
+            _mainLegend.AddLegendEntry(new LegendButtonEntry(Buttons.A, Keys.Enter, "Ready", null, (LogicalGamerIndex?)null, false));
         }
 
         #region Properties
@@ -107,50 +108,100 @@ namespace AlreVan.GameCommon.Lobbies
 
         #region Gamer Actions
 
-        private void Join(LogicalGamerIndex lgi)
+        private static readonly LogicalGamerIndex[] AllGamers = new LogicalGamerIndex[]
+        {
+            LogicalGamerIndex.One, LogicalGamerIndex.Two, LogicalGamerIndex.Three, LogicalGamerIndex.Four
+        };
+
+        /// <summary>
+        /// Each gamer's own gamepad buttons act for that gamer.  The keyboard may be shared by several
+        /// gamers, so a key press acts for the first gamer it does something for.
+        /// </summary>
+        private void ProcessGamerInput()
+        {
+            bool joinKeyUsed = false;
+            bool readyKeyUsed = false;
+            bool backKeyUsed = false;
+
+            for (int i = 0; i < AllGamers.Length; i++)
+            {
+                LogicalGamerIndex lgi = AllGamers[i];
+                GamePadHelper pad = InputHelper.GamePads[lgi];
+
+                if (pad.WasButtonPressed(Buttons.Start))
+                    Join(lgi);
+                else if (!joinKeyUsed && pad.WasKeyPressed(Keys.Space))
+                    joinKeyUsed = Join(lgi);
+
+                if (pad.WasButtonPressed(Buttons.A))
+                    Ready(lgi);
+                else if (!readyKeyUsed && pad.WasKeyPressed(Keys.Enter))
+                    readyKeyUsed = Ready(lgi);
+
+                if (pad.WasButtonPressed(Buttons.B))
+                    Back(lgi);
+                else if (!backKeyUsed && pad.WasKeyPressed(Keys.Escape))
+                    backKeyUsed = Back(lgi);
+            }
+        }
+
+        /// <summary>
+        /// The gamer takes the empty slot that is theirs.
+        /// </summary>
+        private bool Join(LogicalGamerIndex lgi)
         {
             LobbyPlayerSlot slot = GetLocalSlot(lgi);
             if (slot != null && !slot.IsOccupied)
             {
                 slot.IsOccupied = true;
                 Sound.PlayEffect(HiveSound.Menu_Click);
+                return true;
             }
+            return false;
         }
 
-        private void Ready(LogicalGamerIndex lgi)
+        /// <summary>
+        /// The gamer in a slot says they are ready.
+        /// </summary>
+        private bool Ready(LogicalGamerIndex lgi)
         {
             LobbyPlayerSlot slot = GetLocalSlot(lgi);
             if (slot != null && slot.IsOccupied && !slot.IsReady)
             {
                 slot.IsReady = true;
                 Sound.PlayEffect(HiveSound.Menu_Click);
+                return true;
             }
+            return false;
         }
 
         /// <summary>
-        /// A ready player is no longer ready; otherwise the player leaves the slot, and when no local
-        /// player is left holding the lobby, the lobby is left.
+        /// A ready gamer is no longer ready; otherwise the gamer leaves their slot, and when no local
+        /// gamer is left holding the lobby, the lobby is left.
         /// </summary>
-        private void Back(LogicalGamerIndex lgi)
+        private bool Back(LogicalGamerIndex lgi)
         {
             LobbyPlayerSlot slot = GetLocalSlot(lgi);
-            if (slot != null && slot.IsReady)
+            if (slot == null)
+                return false;
+
+            if (slot.IsReady)
             {
                 slot.IsReady = false;
-                return;
+                return true;
             }
 
-            if (slot != null && slot.IsOccupied)
-            {
-                slot.IsOccupied = false;
-            }
+            if (!slot.IsOccupied)
+                return false;
 
+            slot.IsOccupied = false;
             for (int i = 0; i < slots.Count; i++)
             {
                 if (slots[i].IsPreventingBackingOutOfLobby())
-                    return;
+                    return true;
             }
             Game.Data.NextScreenIdentifier = PreviousScreenIdentifier;
+            return true;
         }
 
         #endregion
@@ -174,6 +225,8 @@ namespace AlreVan.GameCommon.Lobbies
             {
                 slots[i].Update(gameTime);
             }
+
+            ProcessGamerInput();
 
             if (!hasFinished && IsEveryoneReady() && !IsNetworkClient())
             {
@@ -205,11 +258,31 @@ namespace AlreVan.GameCommon.Lobbies
         }
 
         /// <summary>
-        /// The lobby is done: the players go on to the game.  Subclasses set up the game's players
-        /// and call this.
+        /// The lobby is done: the players go on to the game.  Subclasses add the game's players, one
+        /// for each occupied slot in slot order, and call this, which gives each player the name,
+        /// gamertag, picture and network gamer of their slot.
         /// </summary>
         public virtual void OnFinished()
         {
+            int playerIndex = 0;
+            for (int i = 0; i < slots.Count && playerIndex < Game.Data.Players.Count; i++)
+            {
+                LobbyPlayerSlot slot = slots[i];
+                if (!slot.IsOccupied)
+                    continue;
+
+                TPlayerData data = Game.Data.Players[playerIndex].Data;
+                data.DisplayName = slot.GetPlayerName();
+                data.GamerTag = slot.GetGamerTag();
+                data.GamerPicture = slot.GetGamerPicture();
+
+                IRemotePlayerData remoteData = data as IRemotePlayerData;
+                if (remoteData != null && slot.GetNetworkGamer() != null)
+                    remoteData.NetworkGamer = slot.GetNetworkGamer();
+
+                playerIndex++;
+            }
+
             hasFinished = true;
         }
 

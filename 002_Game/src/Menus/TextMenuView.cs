@@ -18,13 +18,12 @@ namespace AlreVan.GameCommon.Menus
 		/// <param name="OptionName">The text of the option.</param>
 		/// <param name="OptionDelegate">The code to run when the option is selected.</param>
 		/// <param name="Enabled">If the option can be selected.</param>
-		public TextMenuOption CreateOption(string OptionName, MenuOption.SelectedHandler OptionDelegate, bool Enabled)
+		public void CreateOption(string OptionName, MenuOption.SelectedHandler OptionDelegate, bool Enabled)
 		{
 			TextMenuOption option = new TextMenuOption(OptionName, OptionDelegate, Enabled);
 			// Let the option create its text sprite now: sprites can't be added while the layout is locked.
 			option.UpdateVisuals();
 			AddMenuOption(option);
-			return option;
 		}
 
 		protected override void UpdateLayout()

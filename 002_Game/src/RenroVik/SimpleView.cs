@@ -1,7 +1,7 @@
 namespace AlreVan.GameCommon
 {
     /// <summary>
-    /// A plain view that holds sprites, 3D visuals and child views added from outside,
+    /// A plain view that holds sprites and child views added from outside,
     /// and positions them relative to itself.
     /// </summary>
     public class SimpleView : View
@@ -16,14 +16,6 @@ namespace AlreVan.GameCommon
         public void AddVisual(ISprite Sprite)
         {
             AddSprite(Sprite);
-        }
-
-        /// <summary>
-        /// Adds a 3D visual to this view.
-        /// </summary>
-        public new void AddVisual(Visual3D Visual)
-        {
-            base.AddVisual(Visual);
         }
 
         /// <summary>

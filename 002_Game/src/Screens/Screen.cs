@@ -71,6 +71,7 @@ namespace AlreVan.GameCommon
         private List<IControl> _controls = new List<IControl>();
         private List<IControl> _inputControls = new List<IControl>();
         private IControl _focusedControl;
+        private Dictionary<IDialogView, IControl> _dialogFocus = new Dictionary<IDialogView, IControl>();
         private IControl _hoveredControl;
 
         #endregion
@@ -401,6 +402,13 @@ namespace AlreVan.GameCommon
             {
                 dialog.Closed -= Dialog_Closed;
                 _dialogLayer.RemoveView(dialog);
+
+                IControl dialogFocus;
+                if (_dialogFocus.TryGetValue(dialog, out dialogFocus))
+                {
+                    _dialogFocus.Remove(dialog);
+                    dialogFocus.Blur();
+                }
             }
         }
 
@@ -502,6 +510,16 @@ namespace AlreVan.GameCommon
             {
                 _focusedControl.Blur();
                 _focusedControl = null;
+            }
+            foreach (IDialogView dialog in _dialogs)
+            {
+                IControl dialogFocus;
+                if (_dialogFocus.TryGetValue(dialog, out dialogFocus) && dialogFocus == Control)
+                {
+                    dialogFocus.Blur();
+                    _dialogFocus.Remove(dialog);
+                    break;
+                }
             }
             if (_hoveredControl == Control)
             {
@@ -612,12 +630,15 @@ namespace AlreVan.GameCommon
 
         /// <summary>
         /// The control keyboard and gamepad navigation goes to: the focused one while it still allows
-        /// it, else the first control taking input that allows navigation to it.
+        /// it, else the first control taking input that allows navigation to it.  The screen and each
+        /// dialog keep their own focus, so a control keeps its focus (and its hover) while a dialog
+        /// is shown over it.
         /// </summary>
         private IControl FindFocusTarget()
         {
-            if (_focusedControl != null && _focusedControl.AllowNavigationTo && _inputControls.Contains(_focusedControl))
-                return _focusedControl;
+            IControl current = GetScopeFocus();
+            if (current != null && current.AllowNavigationTo && _inputControls.Contains(current))
+                return current;
 
             for (int i = 0; i < _inputControls.Count; i++)
             {
@@ -627,15 +648,34 @@ namespace AlreVan.GameCommon
             return null;
         }
 
+        private IControl GetScopeFocus()
+        {
+            if (_dialogs.Count == 0)
+                return _focusedControl;
+
+            IControl dialogFocus;
+            _dialogFocus.TryGetValue(_dialogs[_dialogs.Count - 1], out dialogFocus);
+            return dialogFocus;
+        }
+
+        /// <summary>
+        /// Moves the focus of the screen, or of the topmost dialog while one is shown.
+        /// </summary>
         private void SetFocus(IControl control)
         {
-            if (_focusedControl != control)
+            IControl current = GetScopeFocus();
+            if (current != control)
             {
-                if (_focusedControl != null)
-                    _focusedControl.Blur();
-                _focusedControl = control;
-                if (_focusedControl != null)
-                    _focusedControl.Focus();
+                if (current != null)
+                    current.Blur();
+
+                if (_dialogs.Count == 0)
+                    _focusedControl = control;
+                else
+                    _dialogFocus[_dialogs[_dialogs.Count - 1]] = control;
+
+                if (control != null)
+                    control.Focus();
             }
         }
 
@@ -662,7 +702,17 @@ namespace AlreVan.GameCommon
         /// </summary>
         private void ReleaseInput()
         {
-            SetFocus(null);
+            if (_focusedControl != null)
+            {
+                _focusedControl.Blur();
+                _focusedControl = null;
+            }
+            foreach (IControl dialogFocus in _dialogFocus.Values)
+            {
+                dialogFocus.Blur();
+            }
+            _dialogFocus.Clear();
+
             if (_hoveredControl != null)
             {
                 _hoveredControl.Leave(GetMouseGamer() ?? LogicalGamerIndex.One);

@@ -102,7 +102,8 @@ namespace AlreVan.GameCommon
         #region Update and Draw
 
         /// <summary>
-        /// Updates the views; each view lays itself out at the end of its update.
+        /// Updates the views (each lays itself out at the end of its update), then the camera, so
+        /// its view and projection follow what the views did this frame.
         /// </summary>
         public void Update(GameTime gameTime)
         {
@@ -112,6 +113,11 @@ namespace AlreVan.GameCommon
             for (int i = 0; i < updatingViews.Count; i++)
             {
                 updatingViews[i].Update(gameTime);
+            }
+
+            if (Camera != null)
+            {
+                Camera.Update(gameTime);
             }
         }
 

@@ -16,29 +16,18 @@ namespace AlreVan.GameCommon.Screens
         #region Fields
 
         /// <summary>Horizontal space between two entries.</summary>
-        public const int ENTRY_SPACING = 10;
+        private const int ENTRY_SPACING = 10;
 
         private List<LegendItemView> items = new List<LegendItemView>();
         private Rectangle? legendBoundary;
+        /// <summary>The height of the button icons.</summary>
+        private int buttonHeight;
+        /// <summary>The line height of the entry texts.</summary>
+        private int lineHeight;
 
         #endregion
 
         #region Properties
-
-        /// <summary>
-        /// Gets if the legend shows small buttons.
-        /// </summary>
-        public bool UseSmallButtons { get; private set; }
-
-        /// <summary>
-        /// Gets or sets the height of the button icons.
-        /// </summary>
-        public int ButtonHeight { get; set; }
-
-        /// <summary>
-        /// Gets or sets the line height of the entry texts.
-        /// </summary>
-        public int LineHeight { get; set; }
 
         /// <summary>
         /// Gets or sets the font of the entry texts.
@@ -70,9 +59,8 @@ namespace AlreVan.GameCommon.Screens
 
         public LegendView(bool useSmallButtons)
         {
-            UseSmallButtons = useSmallButtons;
-            ButtonHeight = useSmallButtons ? 32 : 48;
-            LineHeight = useSmallButtons ? 30 : 40;
+            buttonHeight = useSmallButtons ? 32 : 48;
+            lineHeight = useSmallButtons ? 30 : 40;
             LegendFontName = "Fonts/BankGothicMedium";
 
             PickableFontColor = Color.Black;
@@ -186,8 +174,8 @@ namespace AlreVan.GameCommon.Screens
                 item.UpdatePickIDs();
 
                 item.FontName = LegendFontName;
-                item.LineHeight = LineHeight;
-                item.ButtonHeight = ButtonHeight;
+                item.LineHeight = lineHeight;
+                item.ButtonHeight = buttonHeight;
                 item.FontColor = item.PickID.HasValue ? PickableFontColor : NonPickableFontColor;
                 item.DropShadowColor = item.PickID.HasValue ? PickableDropShadowColor : NonPickableDropShadowColor;
                 item.DropShadowOffset = new Vector2(2, 2);

@@ -16,16 +16,9 @@ namespace AlreVan.BoardGames.Hive
 
         private TextSprite textSprite;
 
-        /// <summary>
-        /// Gets the display text of the option.
-        /// </summary>
-        public string Text { get; private set; }
-
         public HiveTextMenuOption(string optionText, SelectedHandler onSelectedDelegate)
             : base(onSelectedDelegate)
         {
-            this.Text = optionText;
-
             textSprite = new TextSprite();
             textSprite.FontName = "Fonts/BankGothicMedium";
             textSprite.Justification = TextJustification.Center;

@@ -23,15 +23,6 @@ namespace AlreVan.BoardGames.Hive
 
         private AnimatableProperty<float> opacity = new AnimatableProperty<float>(1f);
 
-        /// <summary>
-        /// Gets or sets the opacity all options are drawn with.
-        /// </summary>
-        public float Opacity
-        {
-            get { return opacity.Value; }
-            set { opacity.Value = value; }
-        }
-
         public HiveTextMenuView()
         {
             SetOptionViewingArea(DEFAULT_VIEWING_AREA);
@@ -82,7 +73,7 @@ namespace AlreVan.BoardGames.Hive
         {
             base.UpdateInternal(gameTime);
 
-            float currentOpacity = Opacity;
+            float currentOpacity = opacity.Value;
             for (int i = 0; i < menuOptions.Count; i++)
             {
                 for (int j = 0; j < menuOptions[i].View.Sprites.Count; j++)
