@@ -55,7 +55,12 @@ namespace AlreVan.GameCommon.Lobbies
         {
             base.UpdateInternal(gameTime);
 
-            picture.Texture = slot.GetGamerPicture();
+            ITextureResolver gamerPicture = slot.GetGamerPicture();
+            if (picture.Texture != gamerPicture)
+            {
+                picture.Texture = gamerPicture;
+                picture.TextureBounds = Rectangle.Empty;
+            }
             Rectangle bounds = picture.TextureBounds;
             if (bounds.Width > 0 && bounds.Height > 0)
             {

@@ -50,7 +50,7 @@ namespace AlreVan.GameCommon
         /// </summary>
         protected BSet<string> GetDefaultGameStates()
         {
-            BSet<string> gameStates = new BSet<string>();
+            BSet<string> gameStates = Factory<BSet<string>>.Create();
             gameStates.Add(MAIN_MENU_STR);
             gameStates.Add(PRE_ALLOCATION_LOADING_SCREEN_STR);
             gameStates.Add(ONLINE_MULTIPLAYER_MAIN_MENU_STR);
