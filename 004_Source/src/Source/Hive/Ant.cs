@@ -304,7 +304,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                     if ( numberOccuppied > 0 && ObeysOneHiveRule( board, mySpace ) )
                     {
                         // if it's an adjacent piece, we're golden
-                        if ( HexSpace.AreAdjacent( mySpace.Coord, destination ) )
+                        if ( HexSpace.AreAdjacent( mySpace.Coord, destination ) && IsFreeToMoveTo( board, mySpace, destination, 1 ) )
                         {
                             moveValid = true;
                         }
