@@ -74,6 +74,8 @@ namespace AlreVan.GameCommon.Lobbies
                 statusText.Text = string.Empty;
             else if (slot.IsReady)
                 statusText.Text = "Ready!";
+            else if (slot is LobbyPlayerSlot_LocalPlayer && ((LobbyPlayerSlot_LocalPlayer)slot).IsWaitingForOpponent)
+                statusText.Text = "Waiting for an opponent";
             else if (slot.LogicalGamerIndex.HasValue)
                 statusText.Text = "Press A when ready";
             else

@@ -180,6 +180,7 @@ namespace AlreVan.GameCommon.Animations
 
         public virtual void Initialize()
         {
+            TargetObject = null;
             FillBehavior = FillBehavior.Apply;
             HandoffBehavior = AnimationHandoffBehavior.SnapshotAndReplace;
         }

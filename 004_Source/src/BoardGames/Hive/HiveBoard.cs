@@ -145,6 +145,16 @@ namespace AlreVan.BoardGames.Hive
 			{
 				Dest.QueenPieceIfPlaced_ByArmy[kv.Key] = kv.Value;
 			}
+			foreach (KeyValuePair<IHiveGamePiece, BoardCoord2D> kv in Dest.pieces)
+			{
+				if (kv.Key is Queen)
+				{
+					Dest.QueenPieceIfPlaced_ByArmy[kv.Key.Owner] = (Queen)kv.Key;
+				}
+			}
+			Dest.LastPieceMovedLocation = LastPieceMovedLocation;
+			Dest.StunnedPieceLocation = StunnedPieceLocation;
+			Dest.PillbugInPlay = PillbugInPlay;
 			Dest._bounds = Bounds;
 		}
 

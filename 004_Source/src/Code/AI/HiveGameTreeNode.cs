@@ -41,7 +41,7 @@ namespace AlreVan.BoardGames.Hive.AI
 		{
 			base.CopyTo(Dest);
 
-			Dest.PositionHistory = this.PositionHistory;
+			Dest.PositionHistory = new Dictionary<int, int>(this.PositionHistory);
 			Dest.NumRepeatedPositions = this.NumRepeatedPositions;
 		}
 

@@ -399,7 +399,7 @@ namespace AlreVan.BoardGames.Hive
 
 				if (Player.Data.IsMyTurn)
 				{
-					if (helper.WasPressed(Buttons.LeftShoulder) || helper.WasKeyPressed(Keys.F2))
+					if (helper.WasPressed(Buttons.LeftShoulder))
 					{
 						GameController.GameData.CycleDisplayMode();
 					}

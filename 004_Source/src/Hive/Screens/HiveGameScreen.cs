@@ -57,7 +57,9 @@ namespace AlreVan.BoardGames.Hive.Screens {
 		}
 
 		private void PauseGame( LogicalGamerIndex lgi ) {
-			Game.Controller.Pause( lgi );
+			if( !Game.Data.IsGameOver ) {
+				Game.Controller.Pause( lgi );
+			}
 		}
 
 		protected override void OnEnabledChanged( object sender, EventArgs args ) {

@@ -23,24 +23,24 @@ namespace AlreVan.GameCommon
         }
 
         /// <summary>
-        /// The angle, in radians, between two vectors.
+        /// The angle, in radians, between two vectors; 0 when either has no direction (zero, or normalized from zero).
         /// </summary>
         public static float AngleBetween(Vector3 A, Vector3 B)
         {
             float lengths = A.Length() * B.Length();
-            if (lengths == 0f)
+            if (!(lengths > 0f))
                 return 0f;
             float cos = MathHelper.Clamp(Vector3.Dot(A, B) / lengths, -1f, 1f);
             return (float)Math.Acos(cos);
         }
 
         /// <summary>
-        /// The axis about which A turns towards B; Fallback when the two are parallel.
+        /// The axis about which A turns towards B; Fallback when the two are parallel or either has no direction.
         /// </summary>
         public static Vector3 AxisBetween(Vector3 A, Vector3 B, Vector3 Fallback)
         {
             Vector3 axis = Vector3.Cross(A, B);
-            if (axis.LengthSquared() < 1e-10f)
+            if (!(axis.LengthSquared() >= 1e-10f))
                 return Fallback;
             axis.Normalize();
             return axis;

@@ -84,8 +84,8 @@ namespace AlreVan.BoardGames.Hive.AI
             else if (numPieces == 2 || numPieces == 3)
             {
                 // If we've made the first move, place the piece on a tile that can move out to any space with really high probability.
-                BSet<IHiveGamePiece> possiblePiecesToPlace = BoardGamePlayerController.Player.Data.TilesForPlacement[(int)HiveGamePieceType.Ladybug];
-                if (possiblePiecesToPlace.Count == 0)
+                BSet<IHiveGamePiece> possiblePiecesToPlace;
+                if (!BoardGamePlayerController.Player.Data.TilesForPlacement.TryGetValue((int)HiveGamePieceType.Ladybug, out possiblePiecesToPlace) || possiblePiecesToPlace.Count == 0)
                 {
                     possiblePiecesToPlace = BoardGamePlayerController.Player.Data.TilesForPlacement[(int)GetRandomPieceByWeight()];
                 }

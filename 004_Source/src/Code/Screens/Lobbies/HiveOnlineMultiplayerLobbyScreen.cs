@@ -346,7 +346,10 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 			Game.Controller.GameData.NetworkSession.ConnectToSteamGameServer(args.steamId_gameServer);
 
 			//start the game!
-			OnFinished();
+			if (!_isStartingGame)
+			{
+				OnFinished();
+			}
 		}
 	}
 }

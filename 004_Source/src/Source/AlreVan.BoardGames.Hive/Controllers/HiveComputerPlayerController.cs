@@ -1,9 +1,12 @@
 using System;
 using System.Threading;
 
+using Microsoft.Xna.Framework;
 using AlreVan.GameCommon;
 using FakeNunit = AlreVan.GameCommon.FakeNunit;
 using AlreVan.BoardGames.Hive.AI;
+using AlreVan.BoardGames.Hive.GamePieces;
+using AlreVan.BoardGames.Hive.Plies;
 
 namespace AlreVan.BoardGames.Hive.Controllers
 {
@@ -72,6 +75,79 @@ namespace AlreVan.BoardGames.Hive.Controllers
             OnScreenDebugger.ClearTag("Ai State");
 
             base.OnTurnEnd();
+        }
+
+        /// <summary>
+        /// On this player's turn: waits a moment (pretending to think), then lets the agent calculate the next ply
+        /// on a thread of its own, and once that thread is done plays the ply as a local player's ply is played.
+        /// </summary>
+        public override void Update(GameTime gameTime)
+        {
+            base.Update(gameTime);
+
+            if (!Player.Data.IsMyTurn || GameController.GameData.IsGameOver || GameController.GameData.IsPaused)
+            {
+                return;
+            }
+
+            if (isWaitingForAgentThread)
+            {
+                if (!PlyCalculatorThread.IsAlive)
+                {
+                    isWaitingForAgentThread = false;
+                    PlyCalculatorThread = null;
+
+                    IHivePly nextPly;
+                    lock (_aiAgent.NextPlyLocker)
+                    {
+                        nextPly = (IHivePly)_aiAgent.NextPly;
+                        _aiAgent.NextPly = null;
+                    }
+
+                    if (nextPly != null)
+                    {
+                        PlayPly(nextPly);
+                    }
+                }
+            }
+            else if (_millisecondsToWait > 0)
+            {
+                _millisecondsToWait -= gameTime.ElapsedGameTime.TotalMilliseconds;
+                if (_millisecondsToWait <= 0)
+                {
+                    OnScreenDebugger.SetTag("Ai State", "Calculating the next ply...");
+
+                    isWaitingForAgentThread = true;
+                    PlyCalculatorThread = new Thread(_aiAgent.CalculateNextPlyAsynchronously);
+                    PlyCalculatorThread.IsBackground = true;
+                    PlyCalculatorThread.Start();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Plays the agent's ply through the game controller, as the local player's choices are played.
+        /// </summary>
+        private void PlayPly(IHivePly ply)
+        {
+            if (ply is HivePly_Placement)
+            {
+                HivePly_Placement placement = (HivePly_Placement)ply;
+                GameController.GameData.SelectedPiece = Player.Data.TilesForPlacement[(int)placement.PieceTypeToPlace][0];
+                GameController.PlacePiece(this, placement.LocationToPlacePiece);
+            }
+            else if (ply is HivePly_Movement)
+            {
+                HivePly_Movement movement = (HivePly_Movement)ply;
+                GameController.SpaceBeingMovedFrom = GameController.GameData.Board.GetSpace(movement.SourceLocation);
+                GameController.GameData.SelectedPiece = (IHiveGamePiece)GameController.SpaceBeingMovedFrom.GetTopOccupant();
+                GameController.MovePiece(this, movement.DestinationLocation);
+            }
+            else
+            {
+                EnactPly(ply);
+            }
+            ply.Dispose();
         }
     }
 }

@@ -190,7 +190,7 @@ namespace AlreVan.BoardGames.Hive.AI
 			
 			ResetScoresByFactorVars();
 			
-			HivePlayerData friendlyPlayerData = Player.Data;
+			HivePlayerData friendlyPlayerData = (node.PlayerDatas[0].PlayerArmyType == Player.Data.PlayerArmyType ? node.PlayerDatas[0] : node.PlayerDatas[1]);
 			HivePlayerData enemyPlayerData;
 			{
 				AlreVan.GameCommon.IReadOnlyList<HivePlayerData> playerDatas = node.PlayerDatas;

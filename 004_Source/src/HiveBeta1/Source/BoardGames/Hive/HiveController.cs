@@ -970,6 +970,14 @@ namespace AlreVan.BoardGames.Hive
         {
         }
 
+        /// <summary>Plays again with the same players and settings: the new game starts as one started from the settings screen.</summary>
+        public override void StartRematch()
+        {
+            HiveGameSettings gameSettings = GameData.GameSettings;
+            base.StartRematch();
+            ConfigureByGameSettings(gameSettings);
+        }
+
 
         public void GiveTurnTo(IPlayer<HivePlayerData> playerWhoseTurnItShouldBe)
         {
