@@ -126,7 +126,9 @@ namespace AlreVan.BoardGames.Hive.Controllers
         }
 
         /// <summary>
-        /// Plays the agent's ply through the game controller, as the local player's choices are played.
+        /// Plays the agent's ply through the game controller, as the local player's choices are played (the controller
+        /// enacts plies of its own, so the agent's placement or movement goes back to its pool; any other ply is enacted
+        /// as it is, and the ply history keeps it).
         /// </summary>
         private void PlayPly(IHivePly ply)
         {
@@ -135,6 +137,7 @@ namespace AlreVan.BoardGames.Hive.Controllers
                 HivePly_Placement placement = (HivePly_Placement)ply;
                 GameController.GameData.SelectedPiece = Player.Data.TilesForPlacement[(int)placement.PieceTypeToPlace][0];
                 GameController.PlacePiece(this, placement.LocationToPlacePiece);
+                ply.Dispose();
             }
             else if (ply is HivePly_Movement)
             {
@@ -142,12 +145,12 @@ namespace AlreVan.BoardGames.Hive.Controllers
                 GameController.SpaceBeingMovedFrom = GameController.GameData.Board.GetSpace(movement.SourceLocation);
                 GameController.GameData.SelectedPiece = (IHiveGamePiece)GameController.SpaceBeingMovedFrom.GetTopOccupant();
                 GameController.MovePiece(this, movement.DestinationLocation);
+                ply.Dispose();
             }
             else
             {
                 EnactPly(ply);
             }
-            ply.Dispose();
         }
     }
 }
