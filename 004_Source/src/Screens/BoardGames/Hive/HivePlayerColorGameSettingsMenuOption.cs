@@ -26,24 +26,19 @@ namespace AlreVan.BoardGames.Hive.Screens
 
         public override void UpdateVisuals()
         {
+            ShowPlayerColors(Data.GameSettings.Colors, leftTile, rightTile);
             switch (Data.GameSettings.Colors)
             {
                 case HiveSetting_Colors.P1_IsWhite:
-                    leftTile.BackgroundIndex = 1;
-                    rightTile.BackgroundIndex = 0;
                     centerText.Text = "White - Black";
                     break;
 
                 case HiveSetting_Colors.P1_IsBlack:
-                    leftTile.BackgroundIndex = 0;
-                    rightTile.BackgroundIndex = 1;
                     centerText.Text = "Black - White";
                     break;
 
                 case HiveSetting_Colors.Random:
                 default:
-                    leftTile.BackgroundIndex = 3;
-                    rightTile.BackgroundIndex = 3;
                     centerText.Text = "Random";
                     break;
             }
@@ -51,6 +46,31 @@ namespace AlreVan.BoardGames.Hive.Screens
             rightTile.IconIndex = null;
 
             base.UpdateVisuals();
+        }
+
+        /// <summary>
+        /// Colors the two players' tiles as the colors setting has them (grey for random).
+        /// </summary>
+        internal static void ShowPlayerColors(HiveSetting_Colors colors, Tile left, Tile right)
+        {
+            switch (colors)
+            {
+                case HiveSetting_Colors.P1_IsWhite:
+                    left.BackgroundIndex = 1;
+                    right.BackgroundIndex = 0;
+                    break;
+
+                case HiveSetting_Colors.P1_IsBlack:
+                    left.BackgroundIndex = 0;
+                    right.BackgroundIndex = 1;
+                    break;
+
+                case HiveSetting_Colors.Random:
+                default:
+                    left.BackgroundIndex = 3;
+                    right.BackgroundIndex = 3;
+                    break;
+            }
         }
 
         #endregion

@@ -27,24 +27,7 @@ namespace AlreVan.BoardGames.Hive.Screens
         public override void UpdateVisuals()
         {
             // The tiles show the players' colors, marked by who goes first.
-            switch (Data.GameSettings.Colors)
-            {
-                case HiveSetting_Colors.P1_IsWhite:
-                    leftTile.BackgroundIndex = 1;
-                    rightTile.BackgroundIndex = 0;
-                    break;
-
-                case HiveSetting_Colors.P1_IsBlack:
-                    leftTile.BackgroundIndex = 0;
-                    rightTile.BackgroundIndex = 1;
-                    break;
-
-                case HiveSetting_Colors.Random:
-                default:
-                    leftTile.BackgroundIndex = 3;
-                    rightTile.BackgroundIndex = 3;
-                    break;
-            }
+            HivePlayerColorGameSettingsMenuOption.ShowPlayerColors(Data.GameSettings.Colors, leftTile, rightTile);
 
             switch (Data.GameSettings.WhoGoesFirst)
             {
