@@ -89,7 +89,7 @@ namespace Hive.Tests
                 Press(Keys.Down);
             Assert.Equal(8, G(() => rules.SelectedIndex));   // "Pillbug Expansion"
             Press(Keys.Enter);                      // its "Unlock" legend
-            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit publisher.example", Toasts());
+            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit publisher.example", PlayDriver.Notifications(h));
             Assert.False(G(() => Pillbug.IsUnlocked));
 
             Press(Keys.Escape);
@@ -148,11 +148,11 @@ namespace Hive.Tests
         {
             Assert.True(G(() => Steamworks.Steam.IsDrmFreeMode));
             ChooseOnMainMenu(EXTRAS);
-            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit hexhouse.example", Toasts());
+            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit hexhouse.example", PlayDriver.Notifications(h));
 
             ChooseOnMainMenu(PLAY);
             Press(Keys.Enter);                      // Online
-            Assert.Contains("Online play runs through Steam and is not available in the DRM-Free version.\n\nPlease run the game with Steam open to play online.", Toasts());
+            Assert.Contains("Online play runs through Steam and is not available in the DRM-Free version.\n\nPlease run the game with Steam open to play online.", PlayDriver.Notifications(h));
             Assert.Equal(ScreenIdentifier.MainMenu, G(() => h.Game.Data.NextScreenIdentifier));
             Press(Keys.Escape);                     // out of the Play options
             Assert.True(h.StepUntil(() => MainOptions().AllowNavigationTo));
@@ -173,7 +173,7 @@ namespace Hive.Tests
             Assert.Equal(!tournament, G(() => h.Game.Data.GameSettings.TournamentRules));
             Press(Keys.Down);                       // Pillbug Expansion: not owned, so its unlock option
             Press(Keys.Enter);
-            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit vendor.example", Toasts());
+            Assert.Contains("Running in DRM-Free mode. To see the expansions, please run Steam or visit vendor.example", PlayDriver.Notifications(h));
             Assert.False(G(() => h.Game.Data.GameSettings.PillbugEnabled));
 
             Press(Keys.Escape);
@@ -230,21 +230,15 @@ namespace Hive.Tests
 
         #region Driving the game
 
-        static readonly FieldInfo KeysHeld = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
-        static readonly FieldInfo Dialogs = typeof(Screen<HiveGameData, HiveGameSettings, HivePlayerData>).GetField("_dialogs", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly FieldInfo PlayOptionsShown = typeof(HiveMainMenuScreen).GetField("showingPlayOptions", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly FieldInfo MainMenuView = typeof(MainMenuScreen<HiveGameData, HiveGameSettings, HivePlayerData>).GetField("menuView", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly FieldInfo PlayOptions = typeof(HiveMainMenuScreen).GetField("playSubMenu", BindingFlags.Instance | BindingFlags.NonPublic);
-        static readonly PropertyInfo ToastList = typeof(MessageBoxUtil).GetProperty("ToastNotifications", BindingFlags.Instance | BindingFlags.NonPublic);
 
         T G<T>(System.Func<T> read) { return h.OnGameThread(read); }
 
         void Press(Keys key)
         {
-            h.OnGameThread(() => ((List<Keys>)KeysHeld.GetValue(null)).Add(key));
-            h.Step(2);
-            h.OnGameThread(() => ((List<Keys>)KeysHeld.GetValue(null)).Remove(key));
-            h.Step(2);
+            PlayDriver.Press(h, key);
         }
 
         bool AtRest(ScreenIdentifier id)
@@ -303,17 +297,8 @@ namespace Hive.Tests
 
         IDialogView TopDialog()
         {
-            return h.OnGameThread(() =>
-            {
-                List<IDialogView> dialogs = (List<IDialogView>)Dialogs.GetValue(h.Game.CurrentScreen);
-                return dialogs.Count == 0 ? null : dialogs[dialogs.Count - 1];
-            });
-        }
-
-        List<string> Toasts()
-        {
-            return h.OnGameThread(() =>
-                ((IEnumerable<ToastNotification>)ToastList.GetValue(MessageBoxUtil.GetSingleton())).Select(t => t.Message).ToList());
+            List<IDialogView> dialogs = PlayDriver.Dialogs(h);
+            return dialogs.Count == 0 ? null : dialogs[dialogs.Count - 1];
         }
 
         void AssertStatsDialog(string record, long gamesPlayed)
