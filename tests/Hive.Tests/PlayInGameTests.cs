@@ -126,8 +126,10 @@ namespace Hive.Tests
 
         /// <summary>
         /// A left click on a lit space places the chosen piece there: the click is read from the pick buffer the
-        /// board's models draw their pick colours into. The mouse comes in where the input helper reads the
-        /// devices (its component is stopped meanwhile, so only this mouse is seen).
+        /// board's models draw their pick colours into. The click is in the middle of the space, under the
+        /// see-through ghost of the piece that hovers there (drawn first, it hid the space's pick colour). The mouse
+        /// comes in where the input helper reads the devices (its component is stopped meanwhile, so only this
+        /// mouse is seen).
         /// </summary>
         [Fact]
         public void ClickingALitSpacePlacesThePieceThere()
@@ -144,13 +146,16 @@ namespace Hive.Tests
                 Microsoft.Xna.Framework.Graphics.RenderTarget2D pick = GameBase.PickBuffer;
                 Color[] pixels = new Color[pick.Width * pick.Height];
                 pick.GetData(pixels);
+                long x = 0, y = 0, n = 0;
                 for (int i = 0; i < pixels.Length; i++)
                 {
                     HiveMousePickingResult result = HiveMousePickingEncoder.DecodePick(pixels[i]);
                     if (result != null && result.BoardCoord == lit)
-                        return (Point?)new Point(i % pick.Width, i / pick.Width);
+                    {
+                        x += i % pick.Width; y += i / pick.Width; n++;
+                    }
                 }
-                return null;
+                return n == 0 ? null : (Point?)new Point((int)(x / n), (int)(y / n));
             });
             Assert.True(at.HasValue, "the lit space is not in the pick buffer");
 

@@ -11,7 +11,9 @@ namespace AlreVan.GameCommon
     /// <remarks>
     /// Views are drawn in order of their ZIndex (views of equal ZIndex in the order they were
     /// added); a view's own sprites and visuals come before those of its child views.  3D visuals
-    /// that are AlwaysOnTop are drawn after all the others.
+    /// that are see-through (Opacity below 1) come after the opaque ones, farthest from the camera
+    /// first, so one in front of another blends over it rather than hiding it (and its PickID);
+    /// those that are AlwaysOnTop are drawn after all the others.
     /// </remarks>
     public class ScreenLayer<TGameData, TGameSettings, TPlayerData> : IScreenLayer<TGameData, TGameSettings, TPlayerData>
         where TGameData : IGameData<TGameSettings, TPlayerData>, new()
@@ -24,6 +26,7 @@ namespace AlreVan.GameCommon
         private List<IView> updatingViews = new List<IView>();
         private BList<ISprite> sprites = new BList<ISprite>();
         private BList<Visual3D> visuals = new BList<Visual3D>();
+        private List<Visual3D> seeThroughVisuals = new List<Visual3D>();
         private List<Visual3D> onTopVisuals = new List<Visual3D>();
         private bool orderViewsByZIndex;
 
@@ -136,6 +139,7 @@ namespace AlreVan.GameCommon
         {
             sprites.Clear();
             visuals.Clear();
+            seeThroughVisuals.Clear();
             onTopVisuals.Clear();
 
             List<IView> ordered = Ordered(views, orderViewsByZIndex);
@@ -143,6 +147,12 @@ namespace AlreVan.GameCommon
             {
                 Collect(ordered[i]);
             }
+            if (Camera != null)
+            {
+                Vector3 eye = Camera.Position;
+                seeThroughVisuals.Sort((a, b) => Vector3.DistanceSquared(b.BoundingSphere.Center, eye).CompareTo(Vector3.DistanceSquared(a.BoundingSphere.Center, eye)));
+            }
+            visuals.AddRange(seeThroughVisuals);
             visuals.AddRange(onTopVisuals);
 
             bool hasPickables = false;
@@ -208,6 +218,8 @@ namespace AlreVan.GameCommon
                 {
                     if (visual.AlwaysOnTop)
                         onTopVisuals.Add(visual);
+                    else if (visual.Opacity < 1f)
+                        seeThroughVisuals.Add(visual);
                     else
                         visuals.Add(visual);
                 }
