@@ -20,7 +20,7 @@ namespace Hive.Tests
         {
             h.OnlineGamesList();
             PlayDriver.Press(h, Keys.C);
-            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == HiveScreenIdentifier.GameSettingsScreen_Online, 200));
+            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == HiveScreenIdentifier.GameSettingsScreen_Online && InputHelper.InputEnabled, 200));
             PlayDriver.Press(h, Keys.Space);
             NetworkSession session = LobbyOfTheHost();
 
@@ -56,7 +56,7 @@ namespace Hive.Tests
         NetworkSession LobbyOfTheHost()
         {
             Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == ScreenIdentifier.OnlineMultiplayerLobby
-                && h.Game.Data.NetworkSession != null && h.Game.Data.NetworkSession.SteamLobbyId != null, 200));
+                && h.Game.Data.NetworkSession != null && h.Game.Data.NetworkSession.SteamLobbyId != null && InputHelper.InputEnabled, 200));
             NetworkSession session = h.Game.Data.NetworkSession;
             Assert.True(h.OnGameThread(() => session.IsHost && session.AllGamers.Count == 1));
             return session;

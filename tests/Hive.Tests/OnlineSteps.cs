@@ -30,7 +30,7 @@ namespace Hive.Tests
         {
             HiveMainMenuScreen menu = h.MainMenu();
             h.OnGameThread(() => menu.OnlineMultiplayer(LogicalGamerIndex.One));
-            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == ScreenIdentifier.OnlineMultiplayerMainMenu, 200));
+            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == ScreenIdentifier.OnlineMultiplayerMainMenu && InputHelper.InputEnabled, 200));
             h.Step(3);
             return (HiveOnlineGamesMenuScreen)h.OnGameThread(() => h.Game.CurrentScreen);
         }

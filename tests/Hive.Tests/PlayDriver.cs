@@ -81,7 +81,7 @@ namespace Hive.Tests
         {
             h.OnGameThread(() => settings(h.Game.Data.GameSettings));
             Press(h, Keys.Space);
-            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == ScreenIdentifier.PlayingMainGame, 300));
+            Assert.True(h.StepUntil(() => h.Game.CurrentScreenIdentifier == ScreenIdentifier.PlayingMainGame && InputHelper.InputEnabled, 300));
             h.Step(3);
         }
 
