@@ -278,8 +278,19 @@ namespace AlreVan.BoardGames.BoardGameCommon {
         void    IBoard.ClearSpace(IBoardCoord Coord) { if( Coord is TBoardCoord ) { this.ClearSpace((TBoardCoord) Coord); } }
         public void         ClearSpace(TBoardCoord coordToClear) {
             TBoardSpace toClear = this.GetSpace(coordToClear);
-            if(toClear != null)
+            if(toClear != null) {
                 toClear.RemoveAllPieces();
+                List<TGamePiece> removedPieces = new List<TGamePiece>();
+                foreach (KeyValuePair<TGamePiece, TBoardCoord> entry in pieces) {
+                    if( coordToClear.Equals( entry.Value ) ) { removedPieces.Add( entry.Key ); }
+                }
+                foreach (TGamePiece piece in removedPieces) {
+                    pieces.Remove( piece );
+                    if( _movingPiece == false && PieceRemoved != null ) {
+                        PieceRemoved( this, new PieceRemovedEventArgs<TGamePiece>(piece) );
+                    }
+                }
+            }
         }
 
         public override string ToString()   {
