@@ -29,6 +29,26 @@ namespace Microsoft.Xna.Framework.Storage
         }
 
         /// <summary>
+        /// Creates (or overwrites) a file of that name in the container and opens it for writing.
+        /// </summary>
+        public Stream CreateFile(string file)
+        {
+            return OpenFile(file, FileMode.Create);
+        }
+
+        /// <summary>
+        /// Opens a file of that name in the container in the given mode.
+        /// </summary>
+        public Stream OpenFile(string file, FileMode mode)
+        {
+            if (_isDisposed)
+            {
+                throw new ObjectDisposedException("StorageContainer");
+            }
+            return File.Open(Path.Combine(_path, file), mode);
+        }
+
+        /// <summary>
         /// Closes the container; it can't be used afterwards.
         /// </summary>
         public void Dispose()

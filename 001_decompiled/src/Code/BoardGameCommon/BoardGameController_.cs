@@ -303,11 +303,14 @@ namespace AlreVan.BoardGames.BoardGameCommon
                     {
                         XmlWriterSettings settings = new XmlWriterSettings();
                         settings.Indent = true;
-                        XmlWriter writer = XmlWriter.Create(new FileStream(tempFileName, FileMode.Create), settings);
-                        writer.WriteStartDocument();
-                        WriteState(writer);
-                        writer.WriteEndDocument();
-                        writer.Close();
+                        settings.CloseOutput = true;
+                        using (XmlWriter writer = XmlWriter.Create(container.CreateFile(tempFileName), settings))
+                        {
+                            writer.WriteStartDocument();
+                            WriteState(writer);
+                            writer.WriteEndDocument();
+                            writer.Close();
+                        }
                     }
                 }
                 catch (InvalidOperationException ioe)
@@ -385,7 +388,8 @@ namespace AlreVan.BoardGames.BoardGameCommon
                         {
                             XmlReaderSettings settings = new XmlReaderSettings();
                             settings.IgnoreWhitespace = true;
-                            using (XmlReader reader = XmlReader.Create(tempFileName, settings))
+                            settings.CloseInput = true;
+                            using (XmlReader reader = XmlReader.Create(container.OpenFile(tempFileName, FileMode.Open), settings))
                             {
                                 LoadState(reader);
                                 reader.Close();
