@@ -57,16 +57,32 @@ namespace AlreVan.BoardGames.BoardGameCommon
             };
         }
 
-        /// <param name="centerLocation">A coordinate that is euclidean/physical at the center. May well be interpreted as a coordinate of a hex that will be at the center.</param>
+        /// <param name="centerLocation">A coordinate that is euclidean/physical at the center. May well be interpreted as a coordinate of a square that will be at the center.</param>
         public static BoardCoord2D[] GetAllSurroundingCoordinates(BoardCoord2D centerLocation)
         {
-            HexDirection[] ValidDirections = HexSpace.GetAllSurroundingDirections();
+            SquareDirection[] ValidDirections = SquareSpace.GetAllSurroundingDirections();
             BoardCoord2D[] surroundingBoardCoords = new BoardCoord2D[ValidDirections.Length];
             for (int dirIdx = 0; dirIdx < ValidDirections.Length; dirIdx++)
             {
-                surroundingBoardCoords[dirIdx] = HexSpace.CoordsInDirection(centerLocation, ValidDirections[dirIdx]);
+                surroundingBoardCoords[dirIdx] = CoordsInSquareDirection(centerLocation, ValidDirections[dirIdx]);
             }
             return surroundingBoardCoords;
+        }
+
+        private static BoardCoord2D CoordsInSquareDirection(BoardCoord2D coord, SquareDirection direction)
+        {
+            switch (direction)
+            {
+                case SquareDirection.AboveLeft: return AboveLeft(coord);
+                case SquareDirection.AboveCenter: return Above(coord);
+                case SquareDirection.AboveRight: return AboveRight(coord);
+                case SquareDirection.Right: return Right(coord);
+                case SquareDirection.BelowRight: return BelowRight(coord);
+                case SquareDirection.BelowCenter: return Below(coord);
+                case SquareDirection.BelowLeft: return BelowLeft(coord);
+                case SquareDirection.Left: return Left(coord);
+                default: return coord;
+            }
         }
 
         public static SquareDirection OppositeDirection(SquareDirection direction)
