@@ -77,7 +77,7 @@ namespace AlreVan.GameCommon
                 _mainLegend.AddLegendEntry(backEntry);
                 _mainLegend.AddLegendEntry(nextEntry);
 
-            } else if (sequencedViews.Count == 1 && _mainLegend.DoesEntryExist(backEntry))
+            } else if (sequencedViews.Count == 1 && (_mainLegend.DoesEntryExist(backEntry) || !_mainLegend.DoesEntryExist(nextEntry)))
             {
                 _mainLegend.ClearEntries();
 
