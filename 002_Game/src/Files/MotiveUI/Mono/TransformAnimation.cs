@@ -111,9 +111,9 @@ namespace AlreVan.GameCommon
 			
 			if (elapsed >= duration)
 			{
-				Position = Vector3.Zero;
-				Rotation = Quaternion.Identity;
-				Scale = Vector3.One;
+				Position = EndPosition;
+				Rotation = EndRotation;
+				Scale = EndScale;
 				
 				if(AnimationComplete != null) AnimationComplete(this, EventArgs.Empty);
 			}
