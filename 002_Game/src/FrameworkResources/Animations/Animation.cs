@@ -335,7 +335,7 @@ namespace AlreVan.GameCommon.Animations
             TimeSpan d;
             GetDurationDetails(ref DefaultSource, ref DefaultTarget, out d);
 
-            return d + StartDelay;
+            return d == TimeSpan.MaxValue ? d : d + StartDelay;
         }
 
         private void GetDurationDetails(ref T Source, ref T Target, out TimeSpan Duration)
