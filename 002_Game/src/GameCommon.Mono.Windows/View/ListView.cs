@@ -116,7 +116,7 @@ namespace AlreVan.GameCommon
         public bool Scroll(LogicalGamerIndex lgi, int Delta)
         {
             int newScrollOffset = ScrollOffset + Delta;
-            newScrollOffset = Math.Min(newScrollOffset, this.Data.Count - _viewableItemsCount);
+            newScrollOffset = Math.Min(newScrollOffset, (this.Data != null ? this.Data.Count : 0) - _viewableItemsCount);
             newScrollOffset = Math.Max(0, newScrollOffset);
 
             ScrollOffset = newScrollOffset;
