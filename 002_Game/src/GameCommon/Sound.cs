@@ -94,6 +94,7 @@
                               sef.Stop(true);
                           }
                           sef.Dispose();
+                          musicEffects.RemoveAll(x => x == sef);
                           sef = MotiveUtil.LoadContent<SoundEffect>(MapAudio(song)).CreateInstance();
                           sef.IsLooped = true;
                           sef.Volume = MusicVolume;
