@@ -52,7 +52,7 @@ namespace AlreVan.GameCommon
                 effects |= SpriteEffects.FlipVertically;
             }
 
-            Vector2 origin = new Vector2(this.size.X * this.Origin.X, this.size.Y * this.Origin.Y);
+            Vector2 origin = new Vector2(this.Origin.X, this.Origin.Y);
 
             if (Opacity > 0)
             {
