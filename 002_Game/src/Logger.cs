@@ -62,7 +62,7 @@ namespace AlreVan.GameCommon
 					}
 					isOpen  = true;
 				}
-				catch(IOException e)
+				catch(Exception e) when ( e is IOException || e is UnauthorizedAccessException )
 				{
 					Console.WriteLine( e );
 					consoleMode = true;
