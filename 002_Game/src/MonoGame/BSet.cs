@@ -99,7 +99,7 @@ namespace AlreVan.GameCommon {
             if (Homogenous != o.Homogenous) return false;
             if (Count != o.Count) return false;
 
-            return GetHashCode().Equals(o.GetHashCode());
+            return this <= o;
         }
  
         
@@ -190,8 +190,10 @@ namespace AlreVan.GameCommon {
 		private void DoAdd(IList<T> Values) {
 			for(int i = 0; i < Values.Count; i++){
 				T it = Values[i];
-				if(!Contains(it) && it != null)
+				if(!Contains(it) && it != null) {
 					myset.Add(it);
+					HomogenityTest();
+				}
 			}
 			
 			HomogenityTest();
