@@ -332,7 +332,8 @@ namespace AlreVan.GameCommon
             
             // Destroy the Controllers in order to: a) deallocate the controllers, and b) so that we don't respond to input after this.
             for (int p = 0; p < GameData.Players.Count; p++) {
-                GameData.Players[p].Controller.Dispose();
+                if (GameData.Players[p].Controller != null)
+                    GameData.Players[p].Controller.Dispose();
             }
             GameData.ClearPlayers();
 
@@ -417,7 +418,7 @@ namespace AlreVan.GameCommon
             if (Player.IsLocal) {
 
                 // Send request to host by broadcasting to all clients.
-                if (GameData.NetworkSession.SteamGameServerId != null)
+                if (GameData.NetworkSession != null && GameData.NetworkSession.SteamGameServerId != null)
                     GameData.NetworkSession.BroadcastMessageToRemoteSteamPlayers(
                         new MsgRematchRequest_t((CSteamID)GameData.NetworkSession.SteamGameServerId, true));
             }
@@ -430,7 +431,7 @@ namespace AlreVan.GameCommon
             if (Player.IsLocal) {
 
                 // Send request to host by broadcasting to all clients.
-                if (GameData.NetworkSession.SteamGameServerId != null)
+                if (GameData.NetworkSession != null && GameData.NetworkSession.SteamGameServerId != null)
                     GameData.NetworkSession.BroadcastMessageToRemoteSteamPlayers(
                         new MsgRematchRequest_t((CSteamID)GameData.NetworkSession.SteamGameServerId, false));
             }
