@@ -96,6 +96,7 @@ namespace AlreVan.GameCommon {
 				catch (Exception ex)
 				{
 					AlreVan.GameCommon.Logger.log(LogLevel.ERROR, "There was a problem while loading the PersistentKeyValueStore." + ex.Message);
+					_keyValueStore = new Dictionary<string, string>();
 					// Erm... we're so sorry about that.
 				}
 			}
@@ -186,6 +187,7 @@ namespace AlreVan.GameCommon {
 		}
 		
 		public void Set(string keyName, string strValue) {
+			EnsureDataIsLoaded();
 			_keyValueStore[keyName] = strValue;
 			Save();
 		}
