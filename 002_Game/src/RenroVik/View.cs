@@ -84,7 +84,7 @@ namespace AlreVan.GameCommon
             }
             set
             {
-               position.Value = value;
+               position.Value = Parent != null ? value - Parent.ScreenPosition : value;
             }
             
         }
