@@ -671,8 +671,10 @@ namespace AlreVan.GameCommon
 
                 if (_dialogs.Count == 0)
                     _focusedControl = control;
-                else
+                else if (control != null)
                     _dialogFocus[_dialogs[_dialogs.Count - 1]] = control;
+                else
+                    _dialogFocus.Remove(_dialogs[_dialogs.Count - 1]);
 
                 if (control != null)
                     control.Focus();
