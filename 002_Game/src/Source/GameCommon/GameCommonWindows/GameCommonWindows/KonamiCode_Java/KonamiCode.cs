@@ -241,7 +241,8 @@ namespace KonamiCodeXna
 					numCorrectByPlayerIndex[(int) playerIndex.Value] = 0;
 				}
 				KonamiCodeEventArgs args = new KonamiCodeEventArgs(playerIndex);
-				codeEnteredWrong(this, args);
+				if (codeEnteredWrong != null)
+					codeEnteredWrong(this, args);
 			}
 		}//end RecordSuccessByPlayerIndex()
 	}//end class KonamiCode
