@@ -11,7 +11,7 @@ namespace AlreVan.GameCommon.Animations
 
         public Color Add(Color A, float Units)
         {
-            return new Color(A.R + Units, A.G + Units, A.B + Units, A.A + Units);
+            return new Color((int)Math.Round(A.R + Units), (int)Math.Round(A.G + Units), (int)Math.Round(A.B + Units), (int)Math.Round(A.A + Units));
         }
 
         public Color Subtract(Color A, Color B)
@@ -31,7 +31,7 @@ namespace AlreVan.GameCommon.Animations
 
         public Color Interpolate(Color A, Color B, float Percent)
         {
-            return Color.FromNonPremultiplied((int)Math.Round(A.R + ((B.R - A.R)* Percent)), (int)Math.Round(A.G + ((B.G - A.G) * Percent)), (int)Math.Round(A.B + ((B.B - A.B) * Percent)), (int)Math.Round(A.A + ((B.A - A.A) * Percent)));
+            return new Color((int)Math.Round(A.R + ((B.R - A.R)* Percent)), (int)Math.Round(A.G + ((B.G - A.G) * Percent)), (int)Math.Round(A.B + ((B.B - A.B) * Percent)), (int)Math.Round(A.A + ((B.A - A.A) * Percent)));
         }
 
         public void Set(Color Value, IAnimatableProperty<Color> Property)
