@@ -115,7 +115,10 @@ namespace AlreVan.GameCommon
                 players.Add(player);
             }
 
-            GameData.GameOutcome.PlayGameOverSound(players);
+            if (GameData.GameOutcome != null)
+            {
+                GameData.GameOutcome.PlayGameOverSound(players);
+            }
         }
 
         public virtual void OnGameOverStateChanged(bool NewGameOverState)
