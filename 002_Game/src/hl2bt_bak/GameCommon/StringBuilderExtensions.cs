@@ -117,8 +117,31 @@ namespace AlreVan.GameCommon
 			}
 			else
 			{
-				// Write the part of the value before the decimal place.
 				int int_part = (int)float_val;
+
+				// Compute the part of the value that comes after the decimal point.
+				float after_point_val = Math.Abs(float_val - (float)int_part);
+
+				// Scale to the particular number of decimal place characters.
+				uint decp = decimal_places;	// Make a copy so we don't change the original
+				uint scale = 1;
+				do
+				{
+					after_point_val *= 10;
+					scale *= 10;
+					--decp;
+				} while (decp > 0);
+
+
+				after_point_val += 0.5f;	// Round up.
+				uint frac_val = (uint)after_point_val;
+				if (frac_val >= scale)
+				{
+					frac_val -= scale;
+					int_part += (float_val < 0) ? -1 : 1;
+				}
+
+				// Write the part of the value before the decimal place.
 				if (float_val < 0 && int_part == 0)
 					string_builder.Append('-');
 				Concat(string_builder, int_part, pad_amount, pad_char, 10);
@@ -126,20 +149,8 @@ namespace AlreVan.GameCommon
 				// Write the decimal point.
 				string_builder.Append('.');
 
-				// Compute the part of the value that comes after the decimal point.
-				float after_point_val = Math.Abs(float_val - (float)int_part);
-
-				// Append particular number of decimal place characters.
-				uint decp = decimal_places;	// Make a copy so we don't change the original
-				do
-				{
-					after_point_val *= 10;
-					--decp;
-				} while (decp > 0);
-
-
-				after_point_val += 0.5f;	// Round up.
-				Concat(string_builder, (uint)after_point_val, decimal_places, '0', 10);
+				// Append the decimal place characters.
+				Concat(string_builder, frac_val, decimal_places, '0', 10);
 			}
 
 			return string_builder;
