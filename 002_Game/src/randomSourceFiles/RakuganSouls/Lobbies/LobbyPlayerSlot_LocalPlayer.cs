@@ -176,8 +176,11 @@ namespace AlreVan.GameCommon.Lobbies
             // refresh main state variables in case a lobby guy takes or leaves our spot,
             // for instance if the host port has changed or something
             // this in turn makes the textures reload
-            this.IsOccupied = false;
-            this.IsOccupied = true;
+            if (this.IsOccupied)
+            {
+                this.IsOccupied = false;
+                this.IsOccupied = true;
+            }
         }
 
         public event EventHandler<PlayerSlotArgs> OnPlayerLeftSlot;
