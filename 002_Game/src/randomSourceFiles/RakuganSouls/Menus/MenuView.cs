@@ -72,12 +72,17 @@ namespace AlreVan.GameCommon.Menus
 			{
 				RemoveView(menuOptions[i].View);
 			}
+			ClearHover();
 			this.menuOptions = options;
 			for (int i = 0; i < menuOptions.Count; i++)
 			{
 				AddView(menuOptions[i].View);
 			}
 			this.UpdatePickIDs();
+			if (_isFocused)
+			{
+				this.HoverFirst();
+			}
 		}
 
 		public void AddMenuOption(MenuOption option)
