@@ -262,6 +262,10 @@ namespace Highscores2
 				}
 				catch (InvalidCastException) {
 					score = new ZeroSumScore(stored[0]);
+					score.RecordOutcome(DateTime.Now, outcomeType);
+					score.Note = note;
+					Storage.Instance.AddHighscore(score, isFromNetwork);
+					return;
 				}
 				score.RecordOutcome(DateTime.Now, outcomeType);
 				score.Note = note;
