@@ -131,10 +131,17 @@ namespace AlreVan.BoardGames.Hive
                 if (numConnectedGamepads > 0)
                 {
                     // Gamepads are connected: hand the free gamer a player index of its own.
-                    if (logicalInputMode == InputMode.KeyboardAndMouse)
+                    if (logicalInputMode == InputMode.KeyboardAndMouse && disconnectedGamepad.HasValue)
                     {                        
                         LogicalGamer.SetPlayerIndex(logicalGamer, disconnectedGamepad.Value);
                         LogicalGamer.SetPlayerIndex(freeGamer, firstFreePlayerIndex.Value);
+                    }
+                    else if (logicalInputMode == InputMode.KeyboardAndMouse)
+                    {
+                        if (availableGamepad.HasValue)
+                        {
+                            LogicalGamer.SetPlayerIndex(freeGamer, availableGamepad.Value);
+                        }
                     }
                     else
                     {
