@@ -81,7 +81,7 @@ namespace AlreVan.BoardGames.Hive.GamePieces
             writer.WriteStartElement(PieceType.ToString());
 
             writer.WriteStartElement("Owner");
-            writer.WriteValue(Owner);
+            writer.WriteValue(Owner.ToString());
             writer.WriteEndElement();
 
             writer.WriteEndElement();

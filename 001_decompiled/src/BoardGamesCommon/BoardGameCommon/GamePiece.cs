@@ -124,7 +124,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
             writer.WriteStartElement("GamePiece");
 
             writer.WriteStartElement("owner");
-            writer.WriteValue(Owner);
+            writer.WriteValue(Owner.ToString());
             writer.WriteEndElement();
 
             writer.WriteEndElement();
