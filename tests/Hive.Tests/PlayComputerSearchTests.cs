@@ -128,6 +128,43 @@ namespace Hive.Tests
             Assert.True(h.GoTo(ScreenIdentifier.MainMenu));
         }
 
+        /// <summary>
+        /// Black's movable ant and queen stand on either side of White's queen: for White's evaluator their mobility
+        /// counts against White (the multiplier for mobility next to a queen once took the enemy's negative weight,
+        /// which the enemy's weight turned into a bonus for White).
+        /// </summary>
+        [Fact]
+        public void EnemyMobilityNextToTheFriendlyQueenCountsAgainstTheFriendlySide()
+        {
+            PlayDriver.StartGame(h, m => m.Hotseat(LogicalGamerIndex.One), HiveScreenIdentifier.GameSettingsScreen, s =>
+            {
+                s.Colors = HiveSetting_Colors.P1_IsWhite;
+                s.WhoGoesFirst = HiveSetting_WhoGoesFirst.P1;
+            });
+            IPlayer<HivePlayerData> white = PlayDriver.Player(h, 0);
+            string details = h.OnGameThread(() =>
+            {
+                BoardCoord2D queenAt = HiveController.DEFAULT_STARTING_COORDS;
+                var pieces = new Dictionary<BoardCoord2D, Tuple<HivePlayerArmyType, HiveGamePieceType>>
+                {
+                    { queenAt, Tuple.Create(HivePlayerArmyType.White, HiveGamePieceType.Queen) },
+                    { HexSpace.CoordsInDirection(queenAt, HexDirection.AboveCenter), Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Ant) },
+                    { HexSpace.CoordsInDirection(queenAt, HexDirection.BelowCenter), Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Queen) },
+                };
+                foreach (var piece in pieces)
+                {
+                    HivePlayerData data = (HivePlayerData)h.Game.Data.GetPlayerByPlayerArmyType(piece.Value.Item1).Data;
+                    HiveController.PlacePieceForData(piece.Key, data.TilesForPlacement[(int)piece.Value.Item2][0], h.Game.Data.Board, data);
+                }
+                string log = null;
+                new HiveBoardEvaluator(white).Heuristic_AlreVan_1((HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode(), h.Game.Data.GameSettings, true, ref log);
+                return log;
+            });
+            string enemyMobility = Array.Find(details.Split('\n'), line => line.Contains("EnemyTotalAvailableMoves"));
+            Assert.True(double.Parse(enemyMobility.Substring(enemyMobility.LastIndexOf('=') + 1), System.Globalization.CultureInfo.InvariantCulture) < 0, enemyMobility);
+            Assert.True(h.GoTo(ScreenIdentifier.MainMenu));
+        }
+
         static SortedSet<string> Plies(HivePlayerController controller, GameTreeNode<HiveGameTreeNode, HivePlayerArmyType, HiveBoard, HivePlayerData> node)
         {
             BList<IPly> plies = Factory<BList<IPly>>.Create();

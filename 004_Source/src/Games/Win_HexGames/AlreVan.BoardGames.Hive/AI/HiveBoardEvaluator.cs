@@ -268,7 +268,7 @@ namespace AlreVan.BoardGames.Hive.AI
 							//Enemy mobility next to friendly - always a bad thing
 							if (friendlyQueen != null && HexSpace.AreAdjacent(friendlyQueen.Space.Coord, firstOccupant.Space.Coord))
 							{
-								mobilityMultiplierBasedOnPieceType *= _enemyWeightingFactors[(int)HeuristicFactor.MobilityMultiplierNextToEnemyQueen];
+								mobilityMultiplierBasedOnPieceType *= _friendlyWeightingFactors[(int)HeuristicFactor.MobilityMultiplierNextToEnemyQueen];
 							}
 							
 							_rawEnemyScoresByFactor[(int)HeuristicFactor.PiecesAbleToMove]++;
