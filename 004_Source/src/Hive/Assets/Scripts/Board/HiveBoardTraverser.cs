@@ -39,7 +39,7 @@ namespace AlreVan.BoardGames.Hive
 
 					//coordsToIgnore is the coord that we should ignore - it may or may not have a space with a piece on it, but we know that we shouldn't traverse to
 					//that place (because we must leave it to move it).
-					if (coordsToIgnore == null || coordsToIgnore != adjacentCoord)
+					if ((coordsToIgnore == null || coordsToIgnore != adjacentCoord) && !coordsInHiveResult.Contains(adjacentCoord))
 					{
 						//Each space is responsible for adding itself to the list.
 						coordsInHiveResult.Add(adjacentCoord);
