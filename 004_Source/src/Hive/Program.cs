@@ -261,7 +261,13 @@ namespace AlreVan.BoardGames.Hive {
 		}
 
 		public void SetBoard( HiveBoard board ) {
+			if( Board != null ) {
+				Board.StateRefresh -= Board_StateRefresh;
+			}
 			Board						= board;
+			if( Board != null ) {
+				Board.StateRefresh += Board_StateRefresh;
+			}
 		}
 
 		/// <summary>
