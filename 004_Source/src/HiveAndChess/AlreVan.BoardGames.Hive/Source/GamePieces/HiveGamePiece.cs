@@ -81,6 +81,10 @@ namespace AlreVan.BoardGames.Hive.GamePieces
                             break;
                     }
                 }
+                else
+                {
+                    reader.Read();
+                }
             }
             //advance beyond this game piece's EndElement tag
             reader.Read();
