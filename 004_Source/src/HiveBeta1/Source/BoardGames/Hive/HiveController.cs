@@ -1691,6 +1691,10 @@ namespace AlreVan.BoardGames.Hive
                             break;
 
                         case "Pieces":
+                            if (reader.IsEmptyElement)
+                            {
+                                break;
+                            }
                             reader.Read();//read in pieces nodes
                             while (reader.NodeType != XmlNodeType.EndElement)
                             {
