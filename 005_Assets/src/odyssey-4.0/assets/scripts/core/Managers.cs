@@ -448,7 +448,7 @@ namespace Steamworks
 					{
 						for (int j = 0; j < leaderboardInfoCount; j++)
 						{
-							if (Leaderboards.leaderboardInfoList[j].hndle != 0)
+							if (Leaderboards.leaderboardInfoList[j].leaderboardName == Leaderboards.leaderboardNameList[i].leaderboardName)
 							{
 								createNew = false;
 							}
@@ -602,7 +602,8 @@ namespace Steamworks
 
 				if (currentLeaderboardIndex < count)
 				{
-					FindLeaderboard(Leaderboards.leaderboardNameList[currentLeaderboardIndex].leaderboardName, currentLeaderboardIndex, true);
+					String nextName = Leaderboards.leaderboardNameList[currentLeaderboardIndex].leaderboardName;
+					FindLeaderboard(nextName, GetLeaderboardInfoIndexByName(nextName), true);
 				}
 				else
 				{
@@ -613,6 +614,18 @@ namespace Steamworks
 				}
 			}
 			#endregion
+
+			private static int GetLeaderboardInfoIndexByName(string leaderboardName)
+			{
+				for (int i = 0; i < Leaderboards.leaderboardInfoList.Count; i++)
+				{
+					if (leaderboardInfoList[i].leaderboardName == leaderboardName)
+					{
+						return i;
+					}
+				}
+				return -1;
+			}
 
 			public static ulong GetLeaderboardHandleByName(string leaderboardName)
 			{
@@ -1250,9 +1263,9 @@ namespace Steamworks
 
 			for (int i = 0; i < pchCmdLine.Length; i++)
 			{
-				if (pchCmdLine[i] == "+connect")
+				if (pchCmdLine[i] == "+connect" && i + 1 < pchCmdLine.Length)
 				{ // we've been invited to a server
-					LastServerInvite = IPAddress.Parse(pchCmdLine[i+1]);
+					LastServerInvite = IPAddress.Parse(pchCmdLine[i+1].Split(':')[0]);
 				}
 				else if (pchCmdLine[i] == "+connect_lobby")
 				{ // we've been invited to a lobby
