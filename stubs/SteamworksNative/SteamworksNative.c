@@ -1,6 +1,6 @@
 /*
  * Stand-in for SteamworksNative.dll, the C wrapper over Valve's Steamworks API that Steamworks.Steam
- * (005_Assets/src/odyssey-4.0/assets/scripts/core/Managers.cs) P/Invokes. The real library can't be had; this one
+ * (src/Steamworks/Managers.cs) P/Invokes. The real library can't be had; this one
  * exports, under the same names and C signatures (cdecl), the entry points the game and its Steam adapter call.
  * SteamworksNative.targets builds it with the machine's cc into libSteamworksNative.dll.so beside the game.
  *
