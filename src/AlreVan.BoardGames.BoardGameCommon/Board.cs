@@ -69,7 +69,7 @@ namespace AlreVan.BoardGames.BoardGameCommon {
         } bool _cursorEnabled = false;
 
 
-        IBoardCoord IBoard.DefaultCursorCoords { get { return (TBoardCoord) this.DefaultCursorCoords; } }
+        IBoardCoord IBoard.DefaultCursorCoords { get { return DefaultCursorCoords; } }
 
         IBoardCoord IBoard.ConvertCoordFromF(IBoardCoordF Coord) { return this.ConvertCoordFromF( (TBoardCoordF) Coord); }
         IBoardCoordF    IBoard.ConvertCoordToF(IBoardCoord Coord) { return this.ConvertCoordToF((TBoardCoord) Coord); }
@@ -84,11 +84,11 @@ namespace AlreVan.BoardGames.BoardGameCommon {
             return resultCoords;
         }
 
-        IBoardCoord     IBoard.CursorCoords { get { return (TBoardCoord) this.CursorCoords; } }
+        IBoardCoord     IBoard.CursorCoords { get { return CursorCoords; } }
         public TBoardCoord    CursorCoords  { get { return cursorCoords; } }
 
         IBoardCoordF  IBoard.CursorCoordsF  { 
-            get { return (TBoardCoordF) this.CursorCoordsF; } set {
+            get { return CursorCoordsF; } set {
                 if( value is TBoardCoordF ) {
                     this.CursorCoordsF  = (TBoardCoordF) value;
                     if( this.CursorChanged != null )
@@ -296,7 +296,7 @@ namespace AlreVan.BoardGames.BoardGameCommon {
         public override string ToString()   {
             string str  = "Board{\n";
             foreach (KeyValuePair<TBoardCoord, TBoardSpace> boardSpace in SpacesDict) {
-                IBoardSpace boardSpaceN = boardSpace.Value as IBoardSpace;
+                IBoardSpace boardSpaceN = boardSpace.Value;
                 str      += "\t" + boardSpaceN + "\n";
             }
             str     += "}";

@@ -166,12 +166,12 @@ namespace AlreVan.BoardGames.BoardGameCommon
 
         IBoardSpace IBoardSpace.Copy()
         {
-            return (IBoardSpace)Copy();
+            return Copy();
         }
 
         public TBoardSpace Copy()
         {
-            return (TBoardSpace)Factory<TBoardSpace>.Copy((TBoardSpace)this);
+            return Factory<TBoardSpace>.Copy((TBoardSpace)this);
         }
 
         public abstract void CopyTo(TBoardSpace Dest);

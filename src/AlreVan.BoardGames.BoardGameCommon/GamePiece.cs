@@ -105,7 +105,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
 
         IGamePiece IGamePiece.Copy()
         {
-            return (IGamePiece)Copy();
+            return Copy();
         }
 
         void IGamePiece.SetOwner(AlreVan.GameCommon.PlayerArmyType Owner)

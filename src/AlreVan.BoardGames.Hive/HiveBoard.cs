@@ -344,7 +344,7 @@ namespace AlreVan.BoardGames.Hive
 			// Pretty much all we have to do to convert is
 			// to offset the X for Odd-numbered 'Y' Params.
 
-			var bc = new BoardCoord2DF(tileX, (float)Coord.Y);
+			var bc = new BoardCoord2DF(tileX, Coord.Y);
 			return bc;
 		}
 

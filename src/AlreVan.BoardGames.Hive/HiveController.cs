@@ -911,7 +911,7 @@ namespace AlreVan.BoardGames.Hive
             if (gameSettings.Colors == HiveSetting_Colors.Random)
             {
                 whiteArmyType = _randGen.Next(2) % 2 == 1 ? HivePlayerArmyType.White : HivePlayerArmyType.Black;
-                blackArmyType = (HivePlayerArmyType)whiteArmyType.OtherType();
+                blackArmyType = whiteArmyType.OtherType();
             }
             else if (gameSettings.Colors == HiveSetting_Colors.P1_IsBlack)
             {
@@ -988,7 +988,7 @@ namespace AlreVan.BoardGames.Hive
             }
 
             playerWhoseTurnItShouldBe.Controller.OnTurnStart();
-            playerWhoseTurnItShouldBe.Data.TurnMode = (TurnMode)HiveTurnMode.ChoosingPieceToPlace;
+            playerWhoseTurnItShouldBe.Data.TurnMode = HiveTurnMode.ChoosingPieceToPlace;
 
             _activeHivePlayer = playerWhoseTurnItShouldBe;
 

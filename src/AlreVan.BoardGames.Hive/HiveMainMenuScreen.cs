@@ -56,7 +56,7 @@ namespace AlreVan.BoardGames.Hive
                 MENU_VIEWING_AREA_X,
                 MENU_VIEWING_AREA_Y,
                 MENU_VIEWING_AREA_WIDTH,
-                (Int32)(HEIGHT_PER_OPTION * this.OptionsCount)));
+                HEIGHT_PER_OPTION * this.OptionsCount));
 
             this.BackgroundLayer.AddView(new SimpleTextureView("Textures/small_hexes_bg")
             {

@@ -126,7 +126,7 @@ namespace AlreVan.BoardGames.Hive
 
             if (Steam.IsDrmFreeMode)
             {
-                PersistentKeyValueStore.GetSingleton().Set(statId, (float)value);
+                PersistentKeyValueStore.GetSingleton().Set(statId, value);
             }
             else
             {

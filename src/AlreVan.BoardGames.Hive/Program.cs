@@ -308,9 +308,9 @@ namespace AlreVan.BoardGames.Hive {
 						}
 					}
 					// Is The White Queen Surrounded?
-					whiteQueenIsSurrounded = ( whiteQueenCoord != (BoardCoord2D)null ) && Board.CoordsAreSurrounded( whiteQueenCoord );
+					whiteQueenIsSurrounded = ( whiteQueenCoord != null ) && Board.CoordsAreSurrounded( whiteQueenCoord );
 					// Is The Black Queen Surrounded?
-					blackQueenIsSurrounded = ( blackQueenCoord != (BoardCoord2D)null ) && Board.CoordsAreSurrounded( blackQueenCoord );
+					blackQueenIsSurrounded = ( blackQueenCoord != null ) && Board.CoordsAreSurrounded( blackQueenCoord );
 					// Add All Coordinates Surrounding Them
 					using( var allSurroundingCoords = Factory<BSet<BoardCoord2D>>.Create() ) {
 						if( whiteQueenIsSurrounded ) {

@@ -95,11 +95,10 @@ namespace AlreVan.GameCommon {
 
             if (obj == null) return false;
 
-            BSet<T> o = (BSet<T>)obj;
-            if (Homogenous != o.Homogenous) return false;
-            if (Count != o.Count) return false;
+            if (Homogenous != obj.Homogenous) return false;
+            if (Count != obj.Count) return false;
 
-            return this <= o;
+            return this <= obj;
         }
  
         

@@ -237,7 +237,7 @@ namespace AlreVan.GameCommon
 				//otherwise fit for whichever one is set.
 				if (newWidth > 0 && newHeight > 0)
 				{
-					float screenProportion = (float)newWidth / (float)newHeight;
+					float screenProportion = newWidth / (float)newHeight;
 					if (screenProportion > (16.0f / 9.0f))
 						newWidth = 0; //bad, resize for newHeight.
 					else

@@ -704,7 +704,7 @@ namespace AlreVan.GameCommon
             if (DebugRenderer.Enabled) {
                 MessageBoxUtil.Notify("Found a list of " + args.numLobbiesFound + " lobbies. " + (args.bIOFailure ? "\n\nWARNING: IO FAILURE!" : " - success."));
 
-                for (int i = 0; i < (long)args.numLobbiesFound; i++) {
+                for (int i = 0; i < args.numLobbiesFound; i++) {
                     CSteamID lobbyCSteamID = new CSteamID(Steam.Matchmaking.GetLobbyByIndex(i));
                     MessageBoxUtil.Notify("LOBBY ID: " + lobbyCSteamID.unAccountID);
                 }

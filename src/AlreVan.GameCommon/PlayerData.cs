@@ -124,7 +124,7 @@ namespace AlreVan.GameCommon
 
 		PlayerArmyType IPlayerData.PlayerArmyType
 		{
-			get { return (PlayerArmyType)PlayerArmyType; }
+			get { return PlayerArmyType; }
 			set { PlayerArmyType = (TPlayerArmyType)value; }
 		}
 		public TPlayerArmyType PlayerArmyType 

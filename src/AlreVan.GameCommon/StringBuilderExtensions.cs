@@ -120,7 +120,7 @@ namespace AlreVan.GameCommon
 				int int_part = (int)float_val;
 
 				// Compute the part of the value that comes after the decimal point.
-				float after_point_val = Math.Abs(float_val - (float)int_part);
+				float after_point_val = Math.Abs(float_val - int_part);
 
 				// Scale to the particular number of decimal place characters.
 				uint decp = decimal_places;	// Make a copy so we don't change the original

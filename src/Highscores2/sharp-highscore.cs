@@ -166,12 +166,12 @@ namespace Highscores2
 
 		public IEnumerator<T> GetEnumerator()
 		{
-			return new ValueEnumerator(hashArray as Link[]);
+			return new ValueEnumerator(hashArray);
 		}
 		
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			return new ValueEnumerator(hashArray as Link[]);
+			return new ValueEnumerator(hashArray);
 		}
 	}
 

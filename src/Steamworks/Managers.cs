@@ -1436,7 +1436,7 @@ namespace Steamworks
 
 		public static void OnUserStatsReceived(ulong gameId, int resultCode, uint steamUserId)
 		{
-			if (SteamUserStatsReceivedEvent != null) SteamUserStatsReceivedEvent(null, new UserStatsReceivedEventArgs((ulong)gameId, (int)resultCode, (uint)steamUserId));
+			if (SteamUserStatsReceivedEvent != null) SteamUserStatsReceivedEvent(null, new UserStatsReceivedEventArgs(gameId, resultCode, steamUserId));
 		}
 		
 		public static void OnGlobalStatsReceived(ulong gameId, Int32 resultCode)

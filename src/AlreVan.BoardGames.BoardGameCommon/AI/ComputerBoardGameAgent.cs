@@ -73,7 +73,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
                     NextPly = null;
                 }
                 
-                BGPD data = (BGPD)BoardGamePlayerController.Player.Data;
+                BGPD data = BoardGamePlayerController.Player.Data;
                 data.IsDeterminingMove = true;  //we do not want to wait for this player's move.
 
                 IPly calculatedPly = CalculateNextPly();
@@ -82,7 +82,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
                 {
                     NextPly = calculatedPly;
 
-                    BGPD dest = (BGPD)BoardGamePlayerController.Player.Data;
+                    BGPD dest = BoardGamePlayerController.Player.Data;
                     dest.IsDeterminingMove = false;
                 }
             }
@@ -92,7 +92,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
                 {
                     NextPly = null;
 
-                    BGPD data = (BGPD)BoardGamePlayerController.Player.Data;
+                    BGPD data = BoardGamePlayerController.Player.Data;
                     data.IsDeterminingMove = false;
                 }
 

@@ -40,9 +40,9 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
         /// </summary>
         /// <returns>The player.</returns>
         public PlayerData<BGPD,T> GetActivePlayer () {
-            PlayerData<BGPD, T> active = PlayerDatas[0] as PlayerData<BGPD,T>;
+            PlayerData<BGPD, T> active = PlayerDatas[0];
             for (int i = 0; i < PlayerDatas.Count; i++) {
-                PlayerData<BGPD, T> playerData = PlayerDatas[ i ] as PlayerData<BGPD, T>;
+                PlayerData<BGPD, T> playerData = PlayerDatas[ i ];
                 if( playerData.IsMyTurn ) {
                     active  = playerData;
                     break;
@@ -94,7 +94,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI {
             Dest._playerDatas.Clear();
 
             for (int i = 0; i < PlayerDatas.Count; i++) {
-                BGPD    playerData      = (PlayerDatas[i]) as BGPD;
+                BGPD    playerData      = PlayerDatas[i];
                 Dest._playerDatas.Add( Factory<BGPD>.Copy(playerData) );
             }
         }

@@ -287,7 +287,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
 
                     if (score > bestPlyScore || null == bestReturnedPly)
                     {
-                        bestReturnedPly = (P)ply;
+                        bestReturnedPly = ply;
                         bestPlyScore = score;
                         LastMoveMinimaxStats.BestScoreSeen = bestPlyScore;
                         LastMoveMinimaxStats.BestPlyIndex = LastMoveMinimaxStats.NumberOfMovesFullyEvaluated;
@@ -512,7 +512,7 @@ namespace AlreVan.BoardGames.BoardGameCommon.AI
                         }
                         else
                         {
-                            childNode = boardGamePlayerController.ModifyNode(node, (IPly)ply);
+                            childNode = boardGamePlayerController.ModifyNode(node, ply);
                         }
 
                         double score = alphaBeta(childNode, currentDepth + 1, depthInPliesRemaining - 1, alpha, beta);

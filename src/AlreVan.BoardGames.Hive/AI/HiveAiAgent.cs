@@ -19,7 +19,7 @@ namespace AlreVan.BoardGames.Hive.AI
 
 
         public HiveAiAgent(HiveComputerPlayerController computerPlayerController)
-            : base((BoardGamePlayerController<HivePlayerData, HiveController>)computerPlayerController)
+            : base(computerPlayerController)
         {
             OpeningWeightByPieceType = new Dictionary<int, double> {   {(int)HiveGamePieceType.Ant, 1.0/100 },
                                                                        {(int)HiveGamePieceType.Beetle, 4.0/100 },

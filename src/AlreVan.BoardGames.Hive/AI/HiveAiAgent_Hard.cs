@@ -27,7 +27,7 @@ namespace AlreVan.BoardGames.Hive.AI
                 {4, 0.2}
             };
 
-            HiveGameSettings settings = (base.BoardGamePlayerController.GameController.GameData.GameSettings as HiveGameSettings);
+            HiveGameSettings settings = BoardGamePlayerController.GameController.GameData.GameSettings;
 
             if (settings.PillbugEnabled)
             {

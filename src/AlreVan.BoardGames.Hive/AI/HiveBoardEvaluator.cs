@@ -199,7 +199,7 @@ namespace AlreVan.BoardGames.Hive.AI
 				                   playerDatas[0]);
 
 			}
-			HivePlayerArmyType winningArmyTypeIfNodeIsResolved = ((HiveGameTreeNode)node).GetActivePlayer().PlayerArmyType; 
+			HivePlayerArmyType winningArmyTypeIfNodeIsResolved = node.GetActivePlayer().PlayerArmyType; 
 			
 			RecordPlacementScores(node, gameSettings, friendlyPlayerData, _rawFriendlyScoresByFactor);
 			RecordPlacementScores(node, gameSettings, enemyPlayerData, _rawEnemyScoresByFactor);
@@ -291,8 +291,8 @@ namespace AlreVan.BoardGames.Hive.AI
 				int mobileDefendersAroundEnemyQueen = 0;
 				_rawFriendlyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount] = GetQueenSurroundCount(node, foreignPlayerArmyType, ref mobileDefendersAroundEnemyQueen);
 				_rawEnemyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount] = GetQueenSurroundCount(node, friendlyPlayerData.PlayerArmyType, ref mobileDefendersAroundFriendlyQueen);
-				_rawFriendlyScoresByFactor[(int)HeuristicFactor.MobileDefendersAroundOwnQueen] = (int)mobileDefendersAroundFriendlyQueen;
-				_rawEnemyScoresByFactor[(int)HeuristicFactor.MobileDefendersAroundOwnQueen] = (int)mobileDefendersAroundEnemyQueen;
+				_rawFriendlyScoresByFactor[(int)HeuristicFactor.MobileDefendersAroundOwnQueen] = mobileDefendersAroundFriendlyQueen;
+				_rawEnemyScoresByFactor[(int)HeuristicFactor.MobileDefendersAroundOwnQueen] = mobileDefendersAroundEnemyQueen;
 				
 				if (friendlyQueenPlaced) _rawFriendlyScoresByFactor[(int)HeuristicFactor.QueenIsMobile] = 1;
 				if (enemyQueenPlaced) _rawEnemyScoresByFactor[(int)HeuristicFactor.QueenIsMobile] = 1;
@@ -300,7 +300,7 @@ namespace AlreVan.BoardGames.Hive.AI
 				//on equal queen surround counts, the active player gets the surround count as tempo bonus
 				if (_rawFriendlyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount] == _rawEnemyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount])
 				{
-					int temp = (int)_rawFriendlyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount];
+					int temp = _rawFriendlyScoresByFactor[(int)HeuristicFactor.QueenSurroundCount];
 					if (winningArmyTypeIfNodeIsResolved == friendlyPlayerData.PlayerArmyType)
 						_rawFriendlyScoresByFactor[(int)HeuristicFactor.TempoBonus] = temp;
 					else
@@ -433,7 +433,7 @@ namespace AlreVan.BoardGames.Hive.AI
 			if (evilQueenSpace == null)
 				queensPlanted = false;
 
-			HivePlayerArmyType winningArmyTypeIfNodeIsResolved = ((HiveGameTreeNode)node).GetActivePlayer().PlayerArmyType;
+			HivePlayerArmyType winningArmyTypeIfNodeIsResolved = node.GetActivePlayer().PlayerArmyType;
 
 			foreach (var kvp in node.Board.SpacesDict)
 			{
@@ -526,7 +526,7 @@ namespace AlreVan.BoardGames.Hive.AI
 				BList<HiveSpace> primeArmy = Factory<BList<HiveSpace>>.Create(6);
 				queen.Space.GetContiguousOccupiedAdjacentSpaces(node.Board, primeArmy);
 				
-				numForeignsSurrounding = (int)primeArmy.Count;
+				numForeignsSurrounding = primeArmy.Count;
 				foreach (var surroundingSpace in primeArmy)
 				{
 					var defenderPiece = (IHiveGamePiece)surroundingSpace.GetTopOccupant();
@@ -558,7 +558,7 @@ namespace AlreVan.BoardGames.Hive.AI
 						{
 							BList<BoardCoord2D> availablePlacements = Factory<BList<BoardCoord2D>>.Create(50);
 							tilesForPlacement[0].GetValidPlacements(node.Board, gameSettings, availablePlacements);
-							numPlacementSpaces = (int)availablePlacements.Count;
+							numPlacementSpaces = availablePlacements.Count;
 							availablePlacements.Dispose();
 							firstTime = true;
 						}
@@ -566,8 +566,8 @@ namespace AlreVan.BoardGames.Hive.AI
 						if (firstTime)
 						{
 							scoreByFactor[(int)HeuristicFactor.TileTypesAvailableToPlace]++;
-							scoreByFactor[(int)HeuristicFactor.AvailablePlacements] += (int)numPlacementSpaces;
-							scoreByFactor[(int)HeuristicFactor.TilesAvailableToPlace] += (int)tilesForPlacement.Count; 
+							scoreByFactor[(int)HeuristicFactor.AvailablePlacements] += numPlacementSpaces;
+							scoreByFactor[(int)HeuristicFactor.TilesAvailableToPlace] += tilesForPlacement.Count; 
 						}
 					}
 				}

@@ -15,7 +15,7 @@ namespace AlreVan.BoardGames.Hive.Screens {
 		private BoundingSphereCamera camera;
 
 		public override void Resize() {
-			camera.AspectRatio				= (Single)GameBase.TargetScreenSize.Width / (Single)GameBase.TargetScreenSize.Height;
+			camera.AspectRatio				= GameBase.TargetScreenSize.Width / (Single)GameBase.TargetScreenSize.Height;
 			camera.ViewAngle				= 45.0f;
 			base.Resize();
 		}

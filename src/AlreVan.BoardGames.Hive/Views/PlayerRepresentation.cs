@@ -311,12 +311,12 @@ namespace AlreVan.BoardGames.Hive.Views
                 }
                 if (Player.Data.IsMyTurn)
                 {
-					this._gamerTagSprite.Color = ((Visual)_frame).Color = Color.FromNonPremultiplied(255, 215, 0, 255);
+					this._gamerTagSprite.Color = _frame.Color = Color.FromNonPremultiplied(255, 215, 0, 255);
                     _gamerTagSprite.Scale = new Vector2(1.2f, 1.2f);
                 }
                 else
                 {
-					this._gamerTagSprite.Color = ((Visual)_frame).Color = Color.White;
+					this._gamerTagSprite.Color = _frame.Color = Color.White;
                     _gamerTagSprite.Scale = Vector2.One;
                 }
             }
@@ -503,11 +503,11 @@ namespace AlreVan.BoardGames.Hive.Views
                 {
                     var sprite = tile.Sprites[i];
                     Vector2FromToByAnimation anim = Factory<Vector2FromToByAnimation>.Create();
-                    anim.TargetObject = (IAnimatableObject)sprite;
+                    anim.TargetObject = sprite;
                     anim.TargetProperty = "Scale";
                     anim.Duration = TimeSpan.FromSeconds(0.25);
                     anim.To = new Vector2(_tileScale * scale, _tileScale * scale);
-                    GameBase.AnimationManager.StartAnimation(anim, (IAnimatableObject)sprite);
+                    GameBase.AnimationManager.StartAnimation(anim, sprite);
                 }
             }
         }

@@ -406,7 +406,7 @@ namespace AlreVan.GameCommon.Animations
                 }
                 else
                 {
-                    NormalizedTime = (float)((double)(CurrentTime.Ticks) / ((double)duration.Ticks));
+                    NormalizedTime = (float)(CurrentTime.Ticks / ((double)duration.Ticks));
                 }
 
                 NormalizedTime = NormalizedTime.Clamp(0f, 1f);

@@ -73,13 +73,12 @@ namespace AlreVan.GameCommon.Screens
                     yPos += TallestEntry;
 
 
-                    LegendItemView legendView = itemView as LegendItemView;
-                    if (legendView != null)
+                    if (itemView != null)
                     {
-                        if (legendView.Entry.IsClickable)
-                            legendView.PickID = ControlEncoder.EncodePick(legendView.ControlID);
+                        if (itemView.Entry.IsClickable)
+                            itemView.PickID = ControlEncoder.EncodePick(itemView.ControlID);
                         else
-                            legendView.PickID = null;
+                            itemView.PickID = null;
                     }
                 }
             }

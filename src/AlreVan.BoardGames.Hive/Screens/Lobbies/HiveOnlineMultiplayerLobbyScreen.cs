@@ -148,7 +148,7 @@ namespace AlreVan.BoardGames.Hive.Screens.Lobbies
 
 		private void HiveOnlineMultiplayerLobbyScreen_PlayerLeftSlot( object sender, PlayerSlotArgs args )
 		{
-			if (((Gamer)Game.Data.NetworkSession.Host).Gamertag == args.GamerTagOfPlayer)
+			if (Game.Data.NetworkSession.Host.Gamertag == args.GamerTagOfPlayer)
 			{
 				Game.Data.NextScreenIdentifier = PreviousScreenIdentifier;
 			}
