@@ -48,17 +48,17 @@ namespace AlreVan.GameCommon
 			if( ! isOpen )
 			{
 				try {
-					string fieName;
+					string fileName;
 					if( USE_SINGLE_FILE )
 					{
-						fieName = LOG_FILE_PREFIX + LOG_FILE_SUFFIX;
+						fileName = LOG_FILE_PREFIX + LOG_FILE_SUFFIX;
 						FileMode mode = APPEND_IF_SINGLE_FILE ? FileMode.Append : FileMode.Create;
-						textOut = new StreamWriter( new FileStream( fieName, mode, FileAccess.Write ) );
+						textOut = new StreamWriter( new FileStream( fileName, mode, FileAccess.Write ) );
 					}
 					else
 					{
-						fieName = LOG_FILE_PREFIX + "_" + DateTime.Now.ToString( "yyyyMMdd_HHmmssff" ) + LOG_FILE_SUFFIX;
-						textOut = new StreamWriter( new FileStream( fieName, FileMode.Create, FileAccess.Write ) );
+						fileName = LOG_FILE_PREFIX + "_" + DateTime.Now.ToString( "yyyyMMdd_HHmmssff" ) + LOG_FILE_SUFFIX;
+						textOut = new StreamWriter( new FileStream( fileName, FileMode.Create, FileAccess.Write ) );
 					}
 					isOpen  = true;
 				}
