@@ -64,25 +64,48 @@ namespace AlreVan.BoardGames.BoardGameCommon
             BoardCoord2D[] surroundingBoardCoords = new BoardCoord2D[ValidDirections.Length];
             for (int dirIdx = 0; dirIdx < ValidDirections.Length; dirIdx++)
             {
-                surroundingBoardCoords[dirIdx] = CoordsInSquareDirection(centerLocation, ValidDirections[dirIdx]);
+                surroundingBoardCoords[dirIdx] = CoordsInDirection(centerLocation, ValidDirections[dirIdx]);
             }
             return surroundingBoardCoords;
         }
 
-        private static BoardCoord2D CoordsInSquareDirection(BoardCoord2D coord, SquareDirection direction)
+        /// <param name="originalLocation">The coordinate at the center of the surrounding squares.</param>
+        /// <param name="directionToGo">The direction to navigate from the center.</param>
+        public static BoardCoord2D CoordsInDirection(BoardCoord2D originalLocation, SquareDirection directionToGo)
         {
-            switch (direction)
+            BoardCoord2D resultCoords = originalLocation;
+            switch (directionToGo)
             {
-                case SquareDirection.AboveLeft: return AboveLeft(coord);
-                case SquareDirection.AboveCenter: return Above(coord);
-                case SquareDirection.AboveRight: return AboveRight(coord);
-                case SquareDirection.Right: return Right(coord);
-                case SquareDirection.BelowRight: return BelowRight(coord);
-                case SquareDirection.BelowCenter: return Below(coord);
-                case SquareDirection.BelowLeft: return BelowLeft(coord);
-                case SquareDirection.Left: return Left(coord);
-                default: return coord;
+                case SquareDirection.AboveLeft:
+                    resultCoords = SquareSpace.AboveLeft(originalLocation);
+                    break;
+                case SquareDirection.AboveCenter:
+                    resultCoords = SquareSpace.Above(originalLocation);
+                    break;
+                case SquareDirection.AboveRight:
+                    resultCoords = SquareSpace.AboveRight(originalLocation);
+                    break;
+                case SquareDirection.Right:
+                    resultCoords = SquareSpace.Right(originalLocation);
+                    break;
+                case SquareDirection.BelowRight:
+                    resultCoords = SquareSpace.BelowRight(originalLocation);
+                    break;
+                case SquareDirection.BelowCenter:
+                    resultCoords = SquareSpace.Below(originalLocation);
+                    break;
+                case SquareDirection.BelowLeft:
+                    resultCoords = SquareSpace.BelowLeft(originalLocation);
+                    break;
+                case SquareDirection.Left:
+                    resultCoords = SquareSpace.Left(originalLocation);
+                    break;
+                default:
+                    Logger.log(LogLevel.Warn, "Tried to find coordinates in an invalid direction: " +
+                                              directionToGo);
+                    break;
             }
+            return resultCoords;
         }
 
         public static SquareDirection OppositeDirection(SquareDirection direction)

@@ -23,39 +23,7 @@ namespace AlreVan.BoardGames.BoardGameCommon
         /// <param name="directionToGo">The direction to navigate from the center.</param>
         public static BoardCoord2D CoordsInDirection(BoardCoord2D originalLocation, SquareDirection directionToGo)
         {
-            BoardCoord2D resultCoords = originalLocation;
-            switch (directionToGo)
-            {
-                case SquareDirection.AboveLeft:
-                    resultCoords = SquareSpace.AboveLeft(originalLocation);
-                    break;
-                case SquareDirection.AboveCenter:
-                    resultCoords = SquareSpace.Above(originalLocation);
-                    break;
-                case SquareDirection.AboveRight:
-                    resultCoords = SquareSpace.AboveRight(originalLocation);
-                    break;
-                case SquareDirection.Right:
-                    resultCoords = SquareSpace.Right(originalLocation);
-                    break;
-                case SquareDirection.BelowRight:
-                    resultCoords = SquareSpace.BelowRight(originalLocation);
-                    break;
-                case SquareDirection.BelowCenter:
-                    resultCoords = SquareSpace.Below(originalLocation);
-                    break;
-                case SquareDirection.BelowLeft:
-                    resultCoords = SquareSpace.BelowLeft(originalLocation);
-                    break;
-                case SquareDirection.Left:
-                    resultCoords = SquareSpace.Left(originalLocation);
-                    break;
-                default:
-                    Logger.log(LogLevel.Warn, "Tried to find coordinates in an invalid direction: " +
-                                              directionToGo);
-                    break;
-            }
-            return resultCoords;
+            return SquareSpace.CoordsInDirection(originalLocation, directionToGo);
         }
         #endregion
 
