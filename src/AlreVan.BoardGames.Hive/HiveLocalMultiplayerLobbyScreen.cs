@@ -136,13 +136,6 @@ namespace AlreVan.BoardGames.Hive
                         LogicalGamer.SetPlayerIndex(logicalGamer, disconnectedGamepad.Value);
                         LogicalGamer.SetPlayerIndex(freeGamer, firstFreePlayerIndex.Value);
                     }
-                    else if (logicalInputMode == InputMode.KeyboardAndMouse)
-                    {
-                        if (availableGamepad.HasValue)
-                        {
-                            LogicalGamer.SetPlayerIndex(freeGamer, availableGamepad.Value);
-                        }
-                    }
                     else
                     {
                         if (availableGamepad.HasValue)
