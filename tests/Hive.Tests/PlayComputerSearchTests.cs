@@ -136,26 +136,16 @@ namespace Hive.Tests
         [Fact]
         public void EnemyMobilityNextToTheFriendlyQueenCountsAgainstTheFriendlySide()
         {
-            PlayDriver.StartGame(h, m => m.Hotseat(LogicalGamerIndex.One), HiveScreenIdentifier.GameSettingsScreen, s =>
+            BoardCoord2D queenAt = HiveController.DEFAULT_STARTING_COORDS;
+            PlayDriver.StartOnSetBoard(h, b =>
             {
-                s.Colors = HiveSetting_Colors.P1_IsWhite;
-                s.WhoGoesFirst = HiveSetting_WhoGoesFirst.P1;
+                b[queenAt] = Tuple.Create(HivePlayerArmyType.White, HiveGamePieceType.Queen);
+                b[HexSpace.CoordsInDirection(queenAt, HexDirection.AboveCenter)] = Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Ant);
+                b[HexSpace.CoordsInDirection(queenAt, HexDirection.BelowCenter)] = Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Queen);
             });
             IPlayer<HivePlayerData> white = PlayDriver.Player(h, 0);
             string details = h.OnGameThread(() =>
             {
-                BoardCoord2D queenAt = HiveController.DEFAULT_STARTING_COORDS;
-                var pieces = new Dictionary<BoardCoord2D, Tuple<HivePlayerArmyType, HiveGamePieceType>>
-                {
-                    { queenAt, Tuple.Create(HivePlayerArmyType.White, HiveGamePieceType.Queen) },
-                    { HexSpace.CoordsInDirection(queenAt, HexDirection.AboveCenter), Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Ant) },
-                    { HexSpace.CoordsInDirection(queenAt, HexDirection.BelowCenter), Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Queen) },
-                };
-                foreach (var piece in pieces)
-                {
-                    HivePlayerData data = (HivePlayerData)h.Game.Data.GetPlayerByPlayerArmyType(piece.Value.Item1).Data;
-                    HiveController.PlacePieceForData(piece.Key, data.TilesForPlacement[(int)piece.Value.Item2][0], h.Game.Data.Board, data);
-                }
                 string log = null;
                 new HiveBoardEvaluator(white).Heuristic_AlreVan_1((HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode(), h.Game.Data.GameSettings, true, ref log);
                 return log;

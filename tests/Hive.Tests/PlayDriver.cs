@@ -91,6 +91,17 @@ namespace Hive.Tests
         /// </summary>
         public static void PlayOnSetBoard(GameHarness h, Action<Dictionary<BoardCoord2D, Tuple<HivePlayerArmyType, HiveGamePieceType>>> pieces, BoardCoord2D from, BoardCoord2D to)
         {
+            StartOnSetBoard(h, pieces);
+            PlayDriver.Press(h, Keys.Back);
+            PlayDriver.WalkCursorTo(h, from);
+            PlayDriver.Press(h, Keys.Enter);
+            PlayDriver.WalkCursorTo(h, to);
+            PlayDriver.Press(h, Keys.Enter);
+        }
+
+        /// <summary>Pass and Play, White to play, with the pieces set on the board (as a loaded game puts them).</summary>
+        public static void StartOnSetBoard(GameHarness h, Action<Dictionary<BoardCoord2D, Tuple<HivePlayerArmyType, HiveGamePieceType>>> pieces)
+        {
             PlayDriver.StartGame(h, m => m.Hotseat(LogicalGamerIndex.One), HiveScreenIdentifier.GameSettingsScreen, s =>
             {
                 s.Colors = HiveSetting_Colors.P1_IsWhite;
@@ -106,11 +117,6 @@ namespace Hive.Tests
                     HiveController.PlacePieceForData(piece.Key, data.TilesForPlacement[(int)piece.Value.Item2][0], h.Game.Data.Board, data);
                 }
             });
-            PlayDriver.Press(h, Keys.Back);
-            PlayDriver.WalkCursorTo(h, from);
-            PlayDriver.Press(h, Keys.Enter);
-            PlayDriver.WalkCursorTo(h, to);
-            PlayDriver.Press(h, Keys.Enter);
         }
 
         /// <summary>Walks the board cursor to the space with the number pad, one neighbouring space a key.</summary>
