@@ -152,6 +152,10 @@ namespace Hive.Tests
             });
             string enemyMobility = Array.Find(details.Split('\n'), line => line.Contains("EnemyTotalAvailableMoves"));
             Assert.True(double.Parse(enemyMobility.Substring(enemyMobility.LastIndexOf('=') + 1), System.Globalization.CultureInfo.InvariantCulture) < 0, enemyMobility);
+
+            // the older dumbot heuristic scores the same board, queens and all (its tables weigh no queen)
+            double dumbot = h.OnGameThread(() => new HiveBoardEvaluator(white).Heuristic_Dumbot((HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode(), h.Game.Data.GameSettings));
+            Assert.False(double.IsNaN(dumbot));
             Assert.True(h.GoTo(ScreenIdentifier.MainMenu));
         }
 

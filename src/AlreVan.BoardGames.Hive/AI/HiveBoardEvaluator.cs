@@ -444,7 +444,7 @@ namespace AlreVan.BoardGames.Hive.AI
 					BoardCoord2D coord = space.Coord;
 					HiveGamePieceType type = bottomOccupant.PieceType;
 
-					double pScore = pieceScore[(int)type];
+					double pScore = pieceScore.GetValueOrDefault((int)type);
 					
 					MovementRestriction movementRestriction = null;
 					AlreVan.GameCommon.IReadOnlyList<BoardCoord2D> moves = bottomOccupant.GetValidMoves(node.Board, space, winningArmyTypeIfNodeIsResolved, out movementRestriction);
@@ -483,7 +483,7 @@ namespace AlreVan.BoardGames.Hive.AI
 							d = (int)Math.Round(BoardCoord2D.Distance(coord, evilQueenCoord));
 						}
 						int dScore = (d < 0 ? 0 : py * 2 - d);
-						double dist = dScore * pieceDistance[(int)type];
+						double dist = dScore * pieceDistance.GetValueOrDefault((int)type);
 						score += dist;
 						if (debug) reason += " d=" + d + "=" + dist;
 					}
