@@ -213,6 +213,37 @@ namespace Hive.Tests
             Assert.Equal(Vector2.One, stackTile.Scale);
         }
 
+        /// <summary>
+        /// A sequence inside a sequence, as the barrel roll's quarter turns stand in its timeline, hands on the time a
+        /// frame overshot its end: one long frame past the end of the whole timeline plays what follows it too.
+        /// </summary>
+        [Fact]
+        public void ASequenceInASequenceHandsOnTheTimeAFrameOvershotItsEnd()
+        {
+            Assert.True(h.GoTo(ScreenIdentifier.MainMenu));
+            Sprite insect = new Sprite();
+            ITimelineInstance roll = h.OnGameThread(() =>
+            {
+                Timeline rotationTimeline = new Timeline();
+                Timeline rollAnim = new Timeline();
+                rotationTimeline.Add(rollAnim);
+                foreach (Timeline timeline in new[] { rollAnim, rollAnim, rotationTimeline })
+                {
+                    Vector2FromToByAnimation step = Factory<Vector2FromToByAnimation>.Create();
+                    step.TargetProperty = "Scale";
+                    step.By = Vector2.One;
+                    step.Duration = System.TimeSpan.FromSeconds(0.1);
+                    timeline.Add(step);
+                }
+                ITimelineInstance instance = rotationTimeline.CreateInstance();
+                instance.AttachTo(insect);
+                instance.CurrentTime = System.TimeSpan.FromSeconds(0.35);
+                return instance;
+            });
+            Assert.Equal(AnimationState.Stopped, roll.State);
+            Assert.Equal(new Vector2(4, 4), insect.Scale);
+        }
+
         InputHelper FindInputHelper()
         {
             foreach (IGameComponent component in h.Game.Components)

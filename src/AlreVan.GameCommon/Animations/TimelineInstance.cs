@@ -84,6 +84,8 @@ namespace AlreVan.GameCommon.Animations
 
             if (currentChild >= children.Count)
             {
+                // Finished: the sequence ends where its last child did, not at the frame's overshooting time.
+                currentTime = currentChildStart;
                 Finish();
             }
         }
