@@ -1012,11 +1012,10 @@ namespace Steamworks
 			[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I1)]
 			public static extern bool SendUserConnectAndAuthenticate(
 				UInt32 unIPClient,
-				[System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStr)]
-				string pvAuthBlob,
+				IntPtr pvAuthBlob,
 				UInt32 cubAuthBlobSize,
-				[System.Runtime.InteropServices.Out, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I8)]
-				ulong pSteamIDUser
+				[System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I8)]
+				out ulong pSteamIDUser
 			);
 
 			[System.Runtime.InteropServices.DllImport(nativeLibName, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
@@ -1050,7 +1049,7 @@ namespace Steamworks
 			public static extern UInt32 GetPublicIP();
 
 			[System.Runtime.InteropServices.DllImport(nativeLibName, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-			public static extern Int32 GetNextOutgoingPacket([System.Runtime.InteropServices.Out, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPStr)] string pOut, Int32 cbMaxOut, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)] out UInt32 pNetAdr, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I2)] out UInt16 pPort);
+			public static extern Int32 GetNextOutgoingPacket(IntPtr pOut, Int32 cbMaxOut, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)] out UInt32 pNetAdr, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I2)] out UInt16 pPort);
 
 			[System.Runtime.InteropServices.DllImport(nativeLibName, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
 			public static extern void EnableHeartbeats(bool bActive);
