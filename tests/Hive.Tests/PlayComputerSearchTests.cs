@@ -144,17 +144,18 @@ namespace Hive.Tests
                 b[HexSpace.CoordsInDirection(queenAt, HexDirection.BelowCenter)] = Tuple.Create(HivePlayerArmyType.Black, HiveGamePieceType.Queen);
             });
             IPlayer<HivePlayerData> white = PlayDriver.Player(h, 0);
+            HiveGameTreeNode root = h.OnGameThread(() => (HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode());
             string details = h.OnGameThread(() =>
             {
                 string log = null;
-                new HiveBoardEvaluator(white).Heuristic_AlreVan_1((HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode(), h.Game.Data.GameSettings, true, ref log);
+                new HiveBoardEvaluator(white).Heuristic_AlreVan_1(root, h.Game.Data.GameSettings, true, ref log);
                 return log;
             });
             string enemyMobility = Array.Find(details.Split('\n'), line => line.Contains("EnemyTotalAvailableMoves"));
             Assert.True(double.Parse(enemyMobility.Substring(enemyMobility.LastIndexOf('=') + 1), System.Globalization.CultureInfo.InvariantCulture) < 0, enemyMobility);
 
             // the older dumbot heuristic scores the same board, queens and all (its tables weigh no queen)
-            double dumbot = h.OnGameThread(() => new HiveBoardEvaluator(white).Heuristic_Dumbot((HiveGameTreeNode)((HivePlayerController)white.Controller).GetRootNode(), h.Game.Data.GameSettings));
+            double dumbot = h.OnGameThread(() => new HiveBoardEvaluator(white).Heuristic_Dumbot(root, h.Game.Data.GameSettings));
             Assert.False(double.IsNaN(dumbot));
             Assert.True(h.GoTo(ScreenIdentifier.MainMenu));
         }
